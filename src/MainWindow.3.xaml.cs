@@ -1,0 +1,850 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data.SQLite;
+using System.IO;
+using System.Linq;
+using System.ComponentModel;
+using System.Runtime.InteropServices;
+using System.Runtime.InteropServices.ComTypes;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using System.Windows.Media.Animation;
+using System.Windows.Shapes;
+using System.Windows.Threading;
+using VisualImageFinder.Helper;
+using VisualImageFinder.Model;
+using CustomEnumerator;
+using System.Xml;
+using VisualImageFinder.Common;
+using EyeOpen.Imaging;
+using Microsoft.WindowsAPICodePack.Shell;
+using VisualImageFinder.Core;
+using System.Xml.Linq;
+
+namespace VisualImageFinder
+{
+    public partial class MainWindow : Window
+    {
+        private bool ApplySettings()
+        {
+            searchOption = AppSettings.Settings.Default.SearchOption;
+            dest = destinatonPath.Text + "\\BriveTiaOrganize";
+            SetScanParameters(searchOption, (int)similaritySlider.Value);
+
+            pm.IncludedDirectories.Clear();
+            pm.IncludedExtensions.Clear();
+            if (scanModeOperation == ScanMode.SearchDuplicates || scanModeOperation == ScanMode.ScanByImage || scanModeOperation == ScanMode.ImageOrganizer)
+            {
+                foreach (ListBoxItem lstBox1 in lstBoxAddPath.Items)
+                {
+                    if (Functions.PathIsUNC(lstBox1.Content.ToString()))
+                    {
+                        Uri uriBuilder = new Uri(lstBox1.Content.ToString());
+                        if (uriBuilder.Segments.Length == 1 || uriBuilder.PathAndQuery.Equals("/"))
+                        {
+                            CustomMessageBox.Show(this, "Please select valid UNC Path", "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                            return false;
+                        }
+                    }
+                    if (!Functions.ISPathParentExist(lstBoxAddPath, lstBox1.Content.ToString()))
+                    {
+                        if (lstBox1.Content.ToString().Contains(".library-ms"))
+                        {
+                            IntPtr pszPath = IntPtr.Zero;
+                            using (XmlReader reader = XmlReader.Create(lstBox1.Content.ToString()))
+                            {
+                                while (reader.ReadToFollowing("simpleLocation"))
+                                {
+                                    reader.ReadToFollowing("url");
+                                    string folderPath = reader.ReadElementContentAsString();
+                                    if (folderPath.Contains("knownfolder"))
+                                    {
+                                        folderPath = folderPath.Replace("knownfolder:{", "");
+                                        folderPath = folderPath.Replace("}", "");
+                                        Guid guidFolderPath = new Guid(folderPath);
+                                        SHGetKnownFolderPath(guidFolderPath, 0, IntPtr.Zero, ref pszPath);
+                                        string path = Marshal.PtrToStringUni(pszPath);
+                                        Marshal.FreeCoTaskMem(pszPath);
+                                        pm.IncludedDirectories.Add(path);
+                                    }
+                                }
+                            }
+                        }
+                        else
+                        {
+                            if (Directory.Exists(lstBox1.Content.ToString()))
+                            {
+                                pm.IncludedDirectories.Add(lstBox1.Content.ToString());
+                            }
+                        }
+
+                    }
+                }
+
+            }
+            else
+            {
+                _ = ScanModeMain;
+            }
+
+
+            if (pm.IncludedDirectories.Count == 0)
+            {
+                CustomMessageBox.Show(this, "Please add a folder/drive to scan.", "BriveTia", MessageBoxButton.OK, MessageBoxImage.Information);
+                EnabledUI();
+                return false;
+            }
+
+            pm.ExcludedDirectories.Clear();
+            if (AppSettings.Settings.Default.ExcludedPath != null)
+            {
+                foreach (string excludedPath in AppSettings.Settings.Default.ExcludedPath)
+                {
+                    pm.ExcludedDirectories.Add(excludedPath);
+                }
+            }
+
+            if (matchCase == 0)
+            {
+                foreach (string extAll in AppSettings.Settings.Default.extAll.ToLower().Split(Convert.ToChar(";")))
+                {
+                    pm.IncludedExtensions.Add(extAll);
+                }
+            }
+            else
+            {
+                setExtensions();
+            }
+
+            return true;
+        }
+
+        void setExtensions()
+        {
+            if (AppSettings.Settings.Default.chkJPEG)
+            {
+                foreach (string strJPEG in AppSettings.Settings.Default.extJPEG.ToLower().Split(Convert.ToChar(";")))
+                {
+                    pm.IncludedExtensions.Add(strJPEG);
+                }
+            }
+            if (AppSettings.Settings.Default.chkGIF)
+            {
+                foreach (string strGIF in AppSettings.Settings.Default.extGIF.ToLower().Split(Convert.ToChar(";")))
+                {
+                    pm.IncludedExtensions.Add(strGIF);
+                }
+            }
+            if (AppSettings.Settings.Default.chkPNG)
+            {
+                foreach (string strPNG in AppSettings.Settings.Default.extPNG.ToLower().Split(Convert.ToChar(";")))
+                {
+                    pm.IncludedExtensions.Add(strPNG);
+                }
+            }
+            if (AppSettings.Settings.Default.chkTIFF)
+            {
+                foreach (string strTIFF in AppSettings.Settings.Default.extTIFF.ToLower().Split(Convert.ToChar(";")))
+                {
+                    pm.IncludedExtensions.Add(strTIFF);
+                }
+            }
+            if (AppSettings.Settings.Default.chkMonochrome)
+            {
+                foreach (string strMonochrome in AppSettings.Settings.Default.extMonochromeBitmap.ToLower().Split(Convert.ToChar(";")))
+                {
+                    pm.IncludedExtensions.Add(strMonochrome);
+                }
+            }
+            if (AppSettings.Settings.Default.chkIcon)
+            {
+                foreach (string strIcon in AppSettings.Settings.Default.extICO.ToLower().Split(Convert.ToChar(";")))
+                {
+                    pm.IncludedExtensions.Add(strIcon);
+                }
+            }
+            if (AppSettings.Settings.Default.chkOthers)
+            {
+                foreach (string strOthers in AppSettings.Settings.Default.extOthers.ToLower().Split(Convert.ToChar(";")))
+                {
+                    pm.IncludedExtensions.Add(strOthers);
+                }
+            }
+        }
+
+        private void progressDisableScreen()
+        {
+            showProgress.lblPleaseWait.Visibility = Visibility.Visible;
+            showProgress.lblPleasewait1.Visibility = Visibility.Visible;
+            showProgress.progressBar1.Visibility = Visibility.Hidden;
+            showProgress.lbltxtTotalFiles.Visibility = Visibility.Hidden;
+            showProgress.lbltxtFiles.Visibility = Visibility.Hidden;
+        }
+        private void progressEnableScreen()
+        {
+            showProgress.progressBar1.Visibility = Visibility.Visible;
+            showProgress.lbltxtTotalFiles.Visibility = Visibility.Visible;
+            showProgress.lbltxtFiles.Visibility = Visibility.Visible;
+            showProgress.lblPleaseWait.Visibility = Visibility.Hidden;
+            showProgress.lblPleasewait1.Visibility = Visibility.Hidden;
+        }
+
+        private void Rescan()
+        {
+            showProgress.btnProgressClose.Visibility = Visibility.Hidden;
+            showProgress.lblPleaseWait.Visibility = Visibility.Visible;
+            showProgress.lblPleasewait1.Visibility = Visibility.Visible;
+            showProgress.lblPleasewait1.Content = "(Processing will start in a moment)";
+            showProgress.progressBar1.Visibility = Visibility.Visible;
+            showProgress.labelMessage.Content = "";
+            showProgress.labelMessage1.Content = "";
+            showProgress.lblTotalFiles.Content = "";
+            showProgress.lbltxtTotalFiles.Visibility = Visibility.Visible;
+            showProgress.lbltxtFiles.Visibility = Visibility.Visible;
+        }
+
+        private void ProcessStart()
+        {
+            if (matchCase == 0)
+            {
+                if (ApplySettings())
+                {
+                    showProgress.CancelActionEventHandler += pv_CancelActionEventHandler;
+                    pop.ShowPopUpWithContent(showProgress);
+                    Application.Current.Dispatcher.Invoke(DispatcherPriority.Background, new ThreadStart(() => { }));
+                    thread1 = new Thread(startScan);
+                    thread1.Start();
+
+                }
+            }
+            else
+            {
+                if (ApplySettings())
+                {
+                    showProgress.CancelActionEventHandler += pv_CancelActionEventHandler;
+                    pop.ShowPopUpWithContent(showProgress);
+                    Application.Current.Dispatcher.Invoke(DispatcherPriority.Background, new ThreadStart(() => { }));
+                    thread1 = new Thread(startScan);
+                    thread1.Start();
+                }
+            }
+        }
+
+        private void DisableUI()
+        {
+            btnSearch.IsEnabled = false;
+        }
+
+        private void DisableAfterOperation()
+        {
+        }
+
+        private void EnableAfterOperation()
+        {
+            btnSelectionOption.IsEnabled = true;
+            btnSelectAction.IsEnabled = true;
+        }
+
+        private void EnabledUI()
+        {
+            this.Dispatcher.BeginInvoke(new Action(() =>
+            {
+                btnSearch.IsEnabled = true;
+            }));
+        }
+
+        private void btnSearch_Click(object sender, RoutedEventArgs e)
+        {
+            ClearPerview();
+            Rescan();
+            DisableUI();
+
+            if (myImagesList.Count > 0)
+            {
+                myImagesList.Clear();
+            }
+
+            if (lvImages.Items.Count > 0)
+            {
+                MessageBoxResult msgBoxResult = CustomMessageBox.Show(this, "Rescan? BriveTia will clear the current scan results.", "BriveTia", MessageBoxButton.YesNo, MessageBoxImage.Warning);
+                if (msgBoxResult == MessageBoxResult.Yes)
+                {
+                    ClearList();
+                    if (scanModeOperation == ScanMode.SearchDuplicates || scanModeOperation == ScanMode.LightRoomCC)
+                    {
+                        ProcessStart();
+                    }
+                    else if (scanModeOperation == ScanMode.LightRoomClassic)
+                    {
+                        StarScanLightRoom();
+                    }
+                    else if (scanModeOperation == ScanMode.ScanByImage)
+                    {
+                        if (lstBoxAddFile.Items.Count == 0)
+                        {
+                            CustomMessageBox.Show(this, "Please add source file.", "BriveTia", MessageBoxButton.OK, MessageBoxImage.Information);
+                            return;
+                        }
+                        else
+                        {
+                            ProcessStart();
+                        }
+                    }
+                    else if (scanModeOperation == ScanMode.CleanEmptyFolders)
+                    {
+                    }
+                    else if (scanModeOperation == ScanMode.CloudScan)
+                    {
+                        ProcessStart();
+                    }
+                    else if (scanModeOperation == ScanMode.MobileScan)
+                    {
+                        ProcessStart();
+                    }
+                    else if (scanModeOperation == ScanMode.ImageOrganizer)
+                    {
+                        ProcessStart();
+                    }
+                    else if (ScanModeMain == 2)
+                    {
+                        StarScanBBridge();
+                    }
+                }
+                else
+                {
+                    EnabledUI();
+                    return;
+                }
+            }
+            else
+            {
+                if (scanModeOperation == ScanMode.SearchDuplicates || scanModeOperation == ScanMode.LightRoomCC)
+                {
+                    ProcessStart();
+                }
+                else if (scanModeOperation == ScanMode.LightRoomClassic)
+                {
+                    StarScanLightRoom();
+                }
+                else if (scanModeOperation == ScanMode.ScanByImage)
+                {
+                    if (lstBoxAddFile.Items.Count == 0)
+                    {
+                        CustomMessageBox.Show(this, "Please add source file.", "BriveTia", MessageBoxButton.OK, MessageBoxImage.Information);
+                        EnabledUI();
+                        return;
+                    }
+                    else if (!File.Exists(scanByFile))
+                    {
+                        CustomMessageBox.Show(this, "Your source file either moved or deleted.", "BriveTia", MessageBoxButton.OK, MessageBoxImage.Information);
+                        EnabledUI();
+                        return;
+                    }
+                    else
+                    {
+                        ProcessStart();
+                    }
+                }
+                else if (scanModeOperation == ScanMode.CleanEmptyFolders)
+                {
+                    CustomMessageBox.Show(this, "There is no direct scan method kindly click on start service button.", "BriveTia", MessageBoxButton.OK, MessageBoxImage.Information);
+                    EnabledUI();
+                    return;
+
+                }
+                else if (scanModeOperation == ScanMode.CloudScan)
+                {
+                    ProcessStart();
+                }
+                else if (scanModeOperation == ScanMode.MobileScan)
+                {
+                    ProcessStart();
+                }
+
+                else if (scanModeOperation == ScanMode.ImageOrganizer)
+                {
+                    ProcessStart();
+                }
+                else if (ScanModeMain == 2)
+                {
+                    StarScanBBridge();
+                }
+
+            }
+        }
+
+        private void StarScanBBridge()
+        {
+            showProgress.CancelActionEventHandler += pv_CancelActionEventHandler;
+            pop.ShowPopUpWithContent(showProgress);
+            Application.Current.Dispatcher.Invoke(DispatcherPriority.Background, new ThreadStart(() => { }));
+            thread1 = new Thread(CollectBridgeFiles);
+            thread1.Start();
+        }
+
+        private void CollectBridgeFiles()
+        {
+            readBridgeFav();
+        }
+
+        public string GetAdobeBridgeCollection()
+        {
+            string collectionPath = "";
+            IList bridgeVersions = RegistryHelper.GetBridgeInstallPath("");
+            foreach (var item in bridgeVersions)
+            {
+                string sy = "Bridge " + item.ToString();
+                string cp = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\Adobe\\" + sy + "\\Collections";
+                if (Directory.Exists(cp))
+                {
+                    collectionPath = cp;
+                }
+            }
+
+            return collectionPath;
+        }
+        private void readBridgeFav()
+        {
+            myFiles = new List<FileInfo>();
+
+            List<string> bridgeFiles = new List<string>();
+            IList favorites = RegistryHelper.GetBridgeFavKey("Favorites");
+            string searchPatter = "bridge:fs:file:///";
+            Regex regex = new Regex(searchPatter);
+            foreach (var files in favorites)
+            {
+                string path = files.ToString();
+
+                if (path == "bridge:special:desktop")
+                {
+                    string dskTop = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
+                    pm.IncludedDirectories.Add(dskTop);
+                }
+
+                if (regex.IsMatch(path))
+                {
+                    path = path.Replace(searchPatter, "");
+                    try
+                    {
+                        if (File.Exists(path))
+                        {
+                            bridgeFiles.Add(path);
+                        }
+                        else if (Directory.Exists(path))
+                        {
+                            pm.IncludedDirectories.Add(path);
+                        }
+                    }
+                    catch (Exception er)
+                    {
+                    }
+                }
+
+            }
+
+            if (matchCase == 0)
+            {
+                foreach (string extAll in AppSettings.Settings.Default.extAll.ToLower().Split(Convert.ToChar(";")))
+                {
+                    pm.IncludedExtensions.Add(extAll);
+                }
+            }
+            else
+            {
+                setExtensions();
+            }
+
+
+            pm.FileSearchPattern = "*.*";
+            pm.SearchDefindFileTypes = true;
+            pm.IgnoreRecycleBinFile = true;
+            pm.IgnoreHiddenFile = true;
+            pm.IgnoreSystemFile = true;
+            pm.IgnoreZeroBytesFile = false;
+            Enumerator = new FileEnumerator();
+            Enumerator.OnScanProgress += Enumerator_OnProgressEvent;
+            Enumerator.OnScanStop += Enumerator_OnScanStop;
+            myFiles = Enumerator.EnumerateFilesOnly(pm);
+
+            foreach (var files in bridgeFiles)
+            {
+                FileInfo oInfo = new FileInfo(files);
+                myFiles.Add(oInfo);
+            }
+            readXML();
+
+        }
+
+        private void readXML()
+        {
+            string pathEI = GetAdobeBridgeCollection();
+            if (Directory.Exists(pathEI))
+            {
+                string[] files = Directory.GetFiles(pathEI, "*", SearchOption.TopDirectoryOnly);
+                foreach (var f in files)
+                {
+                    string searchPatter = "<file uri='bridge:fs:file:///";
+                    Regex regex = new Regex(searchPatter);
+
+                    foreach (string line in File.ReadLines(f, Encoding.UTF8))
+                    {
+                        if (regex.IsMatch(line))
+                        {
+                            string scanL = line.Replace("\t" + searchPatter, "");
+                            string fileN = scanL.Remove(scanL.Length - 2).Replace("%20", " ");
+                            if (File.Exists(fileN))
+                            {
+                                FileInfo oInfo = new FileInfo(fileN);
+                                myFiles.Add(oInfo);
+                            }
+                        }
+                    }
+                }
+            }
+            myFiles.Distinct().ToList();
+            ReadImageData();
+        }
+        bool isClosedLightRoom()
+        {
+            bool isClosed = false;
+            HashSet<string> runningProcesses = ProcessHelper.GetAllRunningProcessFilePaths();
+            string closeLRProcessMessage = string.Empty;
+            if (runningProcesses.Contains("Adobe Lightroom CEF Helper.exe") || runningProcesses.Contains("Lightroom.exe"))
+            {
+                closeLRProcessMessage += $"Adobe LightRoom";
+            }
+            else
+            {
+                isClosed = true;
+            }
+
+            if (closeLRProcessMessage != string.Empty)
+            {
+                if (CustomMessageBox.Show(win, string.Format("{0} must be closed to launch the scan. Do you want to continue?", closeLRProcessMessage), "Close LightRoom", MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.Yes)
+                {
+                    ProcessHelper.CloseAdobe();
+                    isClosed = true;
+                }
+                else
+                {
+                    isClosed = false;
+                }
+            }
+            return isClosed;
+        }
+        void StarScanLightRoom()
+        {
+            if (isClosedLightRoom())
+            {
+                showProgress.CancelActionEventHandler += pv_CancelActionEventHandler;
+                pop.ShowPopUpWithContent(showProgress);
+                Application.Current.Dispatcher.Invoke(DispatcherPriority.Background, new ThreadStart(() => { }));
+                thread1 = new Thread(GetFilesFromLightRoom);
+                thread1.Start();
+            }
+            else
+            {
+                this.Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    btnSearch.IsEnabled = true;
+                    pop.HidePopUp();
+                }));
+            }
+        }
+        void GetFilesFromLightRoom()
+        {
+            searchOption = AppSettings.Settings.Default.SearchOption;
+            this.Dispatcher.BeginInvoke(new Action(() =>
+            {
+                SetScanParameters(searchOption, (int)similaritySlider.Value);
+            }));
+            List<LightRoomFiles> files = DBManager.LoadAllFiles();
+            if (files != null)
+            {
+                collectData(files);
+            }
+            else
+            {
+
+                this.Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    btnSearch.IsEnabled = true;
+                    pop.HidePopUp();
+                }));
+
+            }
+        }
+        void collectData(List<LightRoomFiles> files)
+        {
+            myFiles = new List<FileInfo>();
+            foreach (LightRoomFiles item in files)
+            {
+                string s = getPath(item);
+                if (File.Exists(s))
+                {
+                    FileInfo oInfo = new FileInfo(s);
+                    myFiles.Add(oInfo);
+                }
+            }
+            ReadImageData();
+        }
+        string getPath(LightRoomFiles item)
+        {
+            return item.root_path + item.folder_path + item.file_name;
+        }
+        private void drawList()
+        {
+            for (int i = 0; i < (myImagesList.Count - 1); i++)
+            {
+                if (!myImagesList[i].AlreadyInGroup)
+                {
+                    for (int j = (i + 1); j < myImagesList.Count; j++)
+                    {
+                        try
+                        {
+                            double sim0 = 0, sim1 = 0, sim2 = 0;
+                            if (myImagesList[i].isDateTakenAvailable && myImagesList[j].isDateTakenAvailable && searchOption != 3)
+                            {
+                                minDate = myImagesList[i].TakenDate;
+                                CompareableDate = myImagesList[j].TakenDate;
+                                TimeSpan difference = minDate - CompareableDate;
+                                istrue = IsBetween(difference.TotalMinutes, -timeDiff, timeDiff);
+                                if (istrue && !myImagesList[j].AlreadyInGroup)
+                                {
+                                    sim0 = CalculatedHash.Similarity(myImagesList[i].ImgHash, myImagesList[j].ImgHash);
+                                    if (sim0 < hash1)
+                                    {
+                                        continue;
+                                    }
+                                    sim1 = myImagesList[i].imgHash1.Zip(myImagesList[j].imgHash1, (a, b) => a == b).Count(eq => eq);
+                                    if (sim1 < hash2)
+                                    {
+                                        continue;
+                                    }
+                                    ComparableImage mHash = myImagesList[i].cmimage;
+                                    ComparableImage cHash = myImagesList[j].cmimage;
+                                    sim2 = mHash.CalculateSimilarity(cHash);
+                                    if (sim2 < hash3)
+                                    {
+                                        continue;
+                                    }
+
+                                    if (!myImagesList[i].AlreadyInGroup)
+                                    {
+                                        GroupNo++;
+                                        ImageInfo im = new ImageInfo() { IsGroup = true, GrpNumber = GroupNo, FilePath = myImagesList[i].FilePath, FileSize = myImagesList[i].FileSize, FileName = "Group: " + GroupNo.ToString() };
+                                        this.Dispatcher.Invoke(new Action(() =>
+                                        {
+                                            try
+                                            {
+                                                lstVisualDuplicateImage.Add(im);
+                                            }
+                                            catch (Exception er)
+                                            {
+
+                                            }
+
+                                        }));
+
+                                        myImagesList[i].GrpNumber = GroupNo;
+                                        myImagesList[i].AlreadyInGroup = true;
+                                        myImagesList[i].Similarity = sim2;
+                                        myImagesList[i].Similarity1 = sim1;
+                                        myImagesList[i].Similarity2 = sim0;
+                                        myImagesList[i].FileSize = myImagesList[i].FileSize;
+                                        myImagesList[i].creationDate = myImagesList[i].CreationDate.ToFileTime();
+                                        myImagesList[i].modifiedDate = myImagesList[i].ModifiedDate.ToFileTime();
+                                        myImagesList[i].ActionDone = false;
+                                        myImagesList[i].IsGroup = false;
+
+                                        this.Dispatcher.Invoke(new Action(() =>
+                                        {
+                                            try
+                                            {
+                                                lstVisualDuplicateImage.Add(myImagesList[i]);
+                                            }
+                                            catch (Exception er)
+                                            {
+                                            }
+
+                                        }));
+
+                                    }
+                                    duplicateImages++;
+                                    myImagesList[j].GrpNumber = GroupNo;
+                                    myImagesList[j].AlreadyInGroup = true;
+                                    myImagesList[j].Similarity = sim2;
+                                    myImagesList[j].Similarity1 = sim1;
+                                    myImagesList[j].Similarity2 = sim0;
+                                    myImagesList[j].ActionDone = false;
+                                    myImagesList[j].creationDate = myImagesList[j].CreationDate.ToFileTime();
+                                    myImagesList[j].modifiedDate = myImagesList[j].ModifiedDate.ToFileTime();
+                                    myImagesList[j].IsGroup = false;
+                                    this.Dispatcher.Invoke(new Action(() =>
+                                    {
+                                        try
+                                        {
+                                            lstVisualDuplicateImage.Add(myImagesList[j]);
+                                            wastedSpace += myImagesList[j].FileSize;
+                                        }
+                                        catch (Exception er)
+                                        {
+                                        }
+
+                                    }));
+                                }
+
+                            }
+                            else
+                            {
+                                if (myImagesList[i].isDateTakenAvailable || myImagesList[j].isDateTakenAvailable && searchOption != 3)
+                                {
+                                    continue;
+                                }
+                                else
+                                {
+                                    sim0 = CalculatedHash.Similarity(myImagesList[i].ImgHash, myImagesList[j].ImgHash);
+                                    sim1 = myImagesList[i].imgHash1.Zip(myImagesList[j].imgHash1, (a, b) => a == b).Count(eq => eq);
+                                    ComparableImage mHash = myImagesList[i].cmimage;
+                                    ComparableImage cHash = myImagesList[j].cmimage;
+                                    sim2 = mHash.CalculateSimilarity(cHash);
+
+                                    if (sim0 < 80)
+                                    {
+                                        continue;
+                                    }
+                                    if (sim1 < 210)
+                                    {
+                                        continue;
+                                    }
+                                    if (sim2 < .80)
+                                    {
+                                        continue;
+                                    }
+
+                                    if (!myImagesList[i].AlreadyInGroup)
+                                    {
+                                        GroupNo++;
+                                        ImageInfo im = new ImageInfo() { IsGroup = true, GrpNumber = GroupNo, FilePath = myImagesList[i].FilePath, FileSize = myImagesList[i].FileSize, FileName = "Group: " + GroupNo.ToString() };
+                                        this.Dispatcher.Invoke(new Action(() =>
+                                        {
+                                            try
+                                            {
+                                                lstVisualDuplicateImage.Add(im);
+                                            }
+                                            catch (Exception er)
+                                            {
+                                            }
+
+                                        }));
+
+                                        myImagesList[i].GrpNumber = GroupNo;
+                                        myImagesList[i].AlreadyInGroup = true;
+                                        myImagesList[i].Similarity = sim2;
+                                        myImagesList[i].Similarity1 = sim1;
+                                        myImagesList[i].Similarity2 = sim0;
+                                        myImagesList[i].ActionDone = false;
+                                        myImagesList[i].IsGroup = false;
+                                        myImagesList[i].creationDate = myImagesList[i].CreationDate.ToFileTime();
+                                        myImagesList[i].modifiedDate = myImagesList[i].ModifiedDate.ToFileTime();
+
+                                        this.Dispatcher.Invoke(new Action(() =>
+                                        {
+                                            try
+                                            {
+                                                lstVisualDuplicateImage.Add(myImagesList[i]);
+                                            }
+                                            catch (Exception er)
+                                            {
+                                            }
+
+                                        }));
+                                    }
+                                    duplicateImages++;
+                                    myImagesList[j].GrpNumber = GroupNo;
+                                    myImagesList[j].AlreadyInGroup = true;
+                                    myImagesList[j].Similarity = sim2;
+                                    myImagesList[j].Similarity1 = sim1;
+                                    myImagesList[j].Similarity2 = sim0;
+                                    myImagesList[j].ActionDone = false;
+                                    myImagesList[j].IsGroup = false;
+                                    myImagesList[j].creationDate = myImagesList[j].CreationDate.ToFileTime();
+                                    myImagesList[j].modifiedDate = myImagesList[j].ModifiedDate.ToFileTime();
+                                    this.Dispatcher.Invoke(new Action(() =>
+                                    {
+                                        wastedSpace += myImagesList[j].FileSize;
+                                        lstVisualDuplicateImage.Add(myImagesList[j]);
+                                    }));
+                                }
+                            }
+                        }
+                        catch (Exception ed)
+                        {
+                        }
+                    }
+                }
+            }
+        }
+        private void startScan()
+        {
+            try
+            {
+                if (ScanModeMain == 1)
+                {
+                    GetFilesFromLightRoom();
+                }
+                else
+                {
+                    pm.FileSearchPattern = "*.*";
+                    pm.SearchDefindFileTypes = true;
+                    pm.IgnoreRecycleBinFile = true;
+                    pm.IgnoreHiddenFile = true;
+                    pm.IgnoreSystemFile = true;
+                    pm.IgnoreZeroBytesFile = false;
+                    Enumerator = new FileEnumerator();
+                    Enumerator.OnScanProgress += Enumerator_OnProgressEvent;
+                    Enumerator.OnScanStop += Enumerator_OnScanStop;
+                    myFiles = Enumerator.EnumerateFilesOnly(pm);
+                    if (scanModeOperation == ScanMode.ScanByImage)
+                    {
+                        FileInfo f = new FileInfo(scanByFile);
+                        myFiles.Insert(0, f);
+                    }
+                }
+            }
+            catch (Exception er)
+            {
+            }
+            if (scanModeOperation == ScanMode.ImageOrganizer)
+            {
+                OrganizeImages(myFiles);
+            }
+
+            if (scanModeOperation == ScanMode.SearchDuplicates || scanModeOperation == ScanMode.SearchDuplicates || scanModeOperation == ScanMode.ScanByImage || scanModeOperation == ScanMode.LightRoomClassic || scanModeOperation == ScanMode.LightRoomCC || scanModeOperation == ScanMode.MobileScan)
+            {
+                ReadImageData();
+            }
+
+        }
+
+        void OrganizeImages(List<FileInfo> files)
+        {
+            OrganizerWorker = new BackgroundWorker();
+            OrganizerWorker.DoWork += new DoWorkEventHandler(OrganizerWorker_DoWork);
+            OrganizerWorker.ProgressChanged += new ProgressChangedEventHandler(OrganizerWorker_ProgressChanged);
+            OrganizerWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OrganizerWorker_RunWorkerCompleted);
+            OrganizerWorker.WorkerReportsProgress = true;
+            OrganizerWorker.WorkerSupportsCancellation = true;
+            if (!OrganizerWorker.IsBusy)
+            {
+                OrganizerWorker.RunWorkerAsync(files);
+            }
+        }
+
+    }
+}

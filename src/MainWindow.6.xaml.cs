@@ -1,0 +1,780 @@
+using ApLogic.Importing.DumpToODBC;
+using CustomEnumerator;
+using EyeOpen.Imaging;
+using FileManagement;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Data;
+using System.Data.SQLite;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Media;
+using System.Windows.Media.Animation;
+using VisualImageFinder.AppSettings;
+using VisualImageFinder.Common;
+using VisualImageFinder.Common.MessageService;
+using VisualImageFinder.Core;
+using VisualImageFinder.Core.Localization;
+using VisualImageFinder.Helper;
+using VisualImageFinder.Model;
+using VisualImageFinder.UserControls;
+using VisualImageFinder.ViewModel;
+namespace VisualImageFinder
+{
+    public partial class MainWindow : Window
+    {
+        private void oldestCreated1()
+        {
+            ShowProgress();
+            lvImages.IsEnabled = false;
+            ImageInfo OriginalItem = null;
+            Int64 originalDate = Int64.MaxValue;
+            try
+            {
+                using (BackgroundWorker workerWait = new BackgroundWorker())
+                {
+                    workerWait.DoWork += delegate (object s, DoWorkEventArgs d)
+                    {
+                        int i = 0;
+                        bool actionDone = false;
+                        foreach (ImageInfo info in lvImages.Items)
+                        {
+                            i++;
+                            if (info.IsGroup)
+                            {
+                                actionDone = info.ActionDone;
+                            }
+                            else
+                            {
+                                if (!actionDone)
+                                {
+                                    if (!info.ActionDone)
+                                    {
+                                        info.Checked = true;
+                                    }
+                                }
+                                if (OriginalItem != null && OriginalItem.GrpNumber != info.GrpNumber)
+                                {
+                                    (from j in lvImages.Items.Cast<ImageInfo>().Where(j => j.GrpNumber == OriginalItem.GrpNumber && !j.IsGroup) where j.creationDate == originalDate select j).FirstOrDefault().Checked = false;
+                                    OriginalItem = info;
+                                    originalDate = info.creationDate;
+                                }
+                                else if (info.creationDate <= originalDate)
+                                {
+                                    originalDate = info.creationDate;
+                                    OriginalItem = info;
+                                }
+                                if (i == lvImages.Items.Count && originalDate != Int64.MaxValue)
+                                {
+                                    (from j in lvImages.Items.Cast<ImageInfo>().Where(j => j.GrpNumber == OriginalItem.GrpNumber && !j.IsGroup) where j.creationDate == originalDate select j).FirstOrDefault().Checked = false;
+                                }
+                            }
+                        }
+
+                    };
+                    workerWait.RunWorkerCompleted += delegate (object s, RunWorkerCompletedEventArgs c)
+                    {
+                        if (c.Error != null)
+                        {
+                            HideProgress();
+                            CustomMessageBox.Show(c.Error.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                            return;
+
+                        }
+                        HideProgress();
+                        lvImages.Items.Refresh();
+
+                        lvImages.IsEnabled = true;
+
+                    };
+                    workerWait.RunWorkerAsync();
+                }
+            }
+            catch (Exception ex)
+            {
+                HideProgress();
+                CustomMessageBox.Show(ex.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
+            }
+        }
+   
+        private void UnSelectAll()
+        {
+            ShowProgress();
+            if (lvImages.Items.Count > 0)
+            {
+                try
+                {
+                    BackgroundWorker workerWait = new BackgroundWorker();
+                    workerWait.DoWork += delegate (object s, DoWorkEventArgs d)
+                    {
+                
+                        foreach (ImageInfo info in lvImages.Items)
+                        {
+                            info.Checked = false;
+                        }
+             
+
+                    };
+                    workerWait.RunWorkerCompleted += delegate (object s, RunWorkerCompletedEventArgs c)
+                    {
+                        if (c.Error != null)
+                        {
+                            HideProgress();
+                            SetFormActive();
+                            CustomMessageBox.Show(c.Error.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                            return;
+
+                        }
+                        HideProgress();
+                        btnSelectAction.IsEnabled = false;
+                        lvImages.Items.Refresh();
+
+                    };
+                    workerWait.RunWorkerAsync();
+                }
+                catch (Exception ex)
+                {
+                    HideProgress();
+                    SetFormActive();
+                    CustomMessageBox.Show(ex.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                }
+            }
+        }
+
+        private void SelectAll()
+        {
+            if (lvImages.Items.Count > 0)
+            {
+                try
+                {
+                    BackgroundWorker workerWait = new BackgroundWorker();
+                    workerWait.DoWork += delegate (object s, DoWorkEventArgs d)
+                    {
+                        ShowProgress();
+
+
+                        foreach (ImageInfo info in lvImages.Items)
+                        {
+                            info.Checked = true;
+                        }
+                   
+                    };
+                    workerWait.RunWorkerCompleted += delegate (object s, RunWorkerCompletedEventArgs c)
+                    {
+                        if (c.Error != null)
+                        {
+                            HideProgress();
+                            SetFormActive();
+                            CustomMessageBox.Show(c.Error.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                            return;
+
+                        }
+                        HideProgress();
+                        lvImages.Items.Refresh();
+
+                    };
+                    workerWait.RunWorkerAsync();
+                }
+                catch (Exception ex)
+                {
+                    HideProgress();
+                    SetFormActive();
+                    CustomMessageBox.Show(ex.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                }
+            }
+        }
+
+        private void btnSelectAction_Click(object sender, RoutedEventArgs e)
+        {
+        }
+
+
+  
+        private void ListViewFiles_ContextMenuOpening(object sender, ContextMenuEventArgs e)
+        {
+            if (lvImages.Items.Count == 0)
+                e.Handled = true;
+
+        }
+
+        private void btnHistory_Click(object sender, RoutedEventArgs e)
+        {
+             HistoryDetail history = new HistoryDetail();
+             history.CancelActionEventHandler += new RoutedEventHandler(historyDeail_CancelActionEventHandler);
+
+            pop.ShowPopUpWithContent(history);
+
+            history.RegisterActionEventHandler += new RoutedEventHandler(historyDeail_RegisterActionEventHandler);
+        }
+
+        private void btnHelp_Click(object sender, RoutedEventArgs e)
+        {
+            Help help = new Help();
+            help.CancelActionEventHandler += new RoutedEventHandler(help_CancelActionEventHandler);
+            pop.ShowPopUpWithContent(help);
+        }
+        void help_CancelActionEventHandler(object sender, RoutedEventArgs e)
+        {
+            pop.HidePopUp();
+        }
+        void historyDeail_RegisterActionEventHandler(object sender, RoutedEventArgs e)
+        {
+            HistoryDetail history = sender as HistoryDetail;
+            if (history.DestPath == "N")
+                return;
+            if (history.DestPath == "A")
+            {
+                CustomMessageBox.Show(win, "Data has already been restored.", "BriveTia", MessageBoxButton.OK, MessageBoxImage.Information);
+                return;
+            }
+
+            if (!Directory.Exists(history.DestPath))
+            {
+                CustomMessageBox.Show(win, "The source folder has been modified or deleted. The operation cannot be performed.", "BriveTia", MessageBoxButton.OK, MessageBoxImage.Information);
+                return;
+            }
+
+            
+            MessageBoxResult result= CustomMessageBox.Show(win, "Do you wish to restore your pictures? Files deleted/modified recently will not be restored.", "BriveTia", MessageBoxButton.YesNo, MessageBoxImage.Question);
+            if (result == MessageBoxResult.Yes)
+            {
+                history.UpdateNode(history.CurrentFile);
+                pop.HidePopUp();
+
+                pop.ShowPopUpWithContent(showProgress);
+
+                Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Background, new ThreadStart(() =>
+                {
+                }));
+                StartRestoreProcess(history.DestPath, history.paths);
+            }
+
+        }
+        private void StartRestoreProcess(string dest, List<string> files)
+        {
+            Object[] obj = new Object[]{
+                dest,
+                files
+            };
+
+            RestoreWorker = new BackgroundWorker();
+            RestoreWorker.DoWork += new DoWorkEventHandler(RestoreWorker_DoWork);
+            RestoreWorker.ProgressChanged += new ProgressChangedEventHandler(RestoreWorker_ProgressChanged);
+            RestoreWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(RestoreWorker_RunWorkerCompleted);
+            RestoreWorker.WorkerReportsProgress = true;
+            RestoreWorker.WorkerSupportsCancellation = true;
+
+            if (!RestoreWorker.IsBusy)
+            {
+                RestoreWorker.RunWorkerAsync(obj);
+            }
+        }
+        void RestoreWorker_ProgressChanged(object sender, ProgressChangedEventArgs e)
+        {
+            this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new ThreadStart(() =>
+            {
+                string[] state = (string[])e.UserState;
+
+                showProgress.lblPleasewait1.Visibility = Visibility.Collapsed;
+                showProgress.Message1 = state[0].ToString();
+                showProgress.Message = e.ProgressPercentage.ToString();
+                showProgress.progressBar1.Value = (double)e.ProgressPercentage;
+                showProgress.btnProgressClose.Visibility = System.Windows.Visibility.Visible;
+
+                showProgress.lblPleasewait1.Content = "";
+
+            }));
+
+
+
+        }
+        void RestoreWorker_DoWork(object sender, DoWorkEventArgs e)
+        {
+
+            
+            int i = 0;
+            Object[] args = (Object[])e.Argument;
+
+            string dest = args[0].ToString();
+
+            if (dest == "N")
+            {
+                e.Cancel = true;
+                return;
+            }
+
+            if (dest == "A")
+            {
+                e.Cancel = true;
+                return;
+            }
+
+
+            
+            List<string> files = (List<string>)args[1];
+
+            int totalFiles = files.Count();
+            this.Dispatcher.BeginInvoke(new Action(() =>
+            {
+                progressEnableScreen();
+                showProgress.minimum = 0;
+                showProgress.maximum = totalFiles;
+                showProgress.TotlalFiles = totalFiles.ToString();
+            }));
+
+            foreach (string pic in files)
+            {
+                if (RestoreWorker.CancellationPending)
+                {
+
+                    e.Cancel = true;
+                    return;
+                }
+
+                string[] state = new string[4];
+                state[0] = pic;
+                state[1] = i.ToString();
+
+                state[3] = string.Empty;
+                RestoreWorker.ReportProgress(i, state);
+                string fileNameONly = Path.GetFileName(pic);
+                string dstPath = dest + "\\" + fileNameONly;
+
+
+
+                if (!Directory.Exists(dest))
+                {
+                    e.Cancel = true;
+                    return;
+                }
+
+                if (File.Exists(dstPath))
+                {
+                    if (!File.Exists(pic))
+                    {
+                        try
+                        {
+                            File.Move(dstPath, pic);
+                        }
+                        catch (Exception ex)
+                        {
+                            string dir = Path.GetDirectoryName(pic);
+                            if (!Directory.Exists(dir))
+                            {
+                                Directory.CreateDirectory(dir);
+                                File.Move(dstPath, pic);
+                            }
+                        }
+                    }
+                }
+                i++;
+            }
+        }
+
+        void RestoreWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            if (e.Cancelled == true)
+            {
+                this.Dispatcher.BeginInvoke(new Action(() =>
+                {
+
+                    pop.HidePopUp();
+
+                }));
+                return;
+
+            }
+            pop.HidePopUp();
+            CustomMessageBox.Show(win, "Photos have been restored to their original location.", "BriveTia", MessageBoxButton.OK, MessageBoxImage.Information);
+        }
+        void historyDeail_CancelActionEventHandler(object sender, RoutedEventArgs e)
+        {
+            pop.HidePopUp();
+        }
+       
+   
+        private void chekRegistration_Click(object sender, RoutedEventArgs e)
+        {
+      
+            if (Functions.CheckForInternetConnection())
+            {
+                if (string.IsNullOrEmpty(VisualImageFinder.AppSettings.Settings.Default.UpdatePath))
+                {
+                    VisualImageFinder.Updater.AutoUpdater.IgnoreReminder = true;
+                    VisualImageFinder.Updater.AutoUpdater.Start("https://www.photo-vendor.example/online/update/PEUpdateInfo.xml");
+
+                }
+                else
+                {
+                    VisualImageFinder.Updater.AutoUpdater.IgnoreReminder = true;
+                    VisualImageFinder.Updater.AutoUpdater.Start(Settings.Default.UpdatePath);
+                }
+            }
+            
+            }
+
+        private void ScanMode_Click(object sender, RoutedEventArgs e)
+        {
+
+            if (lvImages.Items.Count > 0)
+            {
+                MessageBoxResult result = CustomMessageBox.Show(win, "Warning! The scan results will disappear. Do you wish to change scan mode?", "BriveTia", MessageBoxButton.YesNo, MessageBoxImage.Question);
+                if (result == MessageBoxResult.Yes)
+                {
+                    ClearPerview();
+                    ClearList();
+
+                }
+                else
+                {
+                    (sender as ToggleButton).IsChecked = false;
+                    return;
+                }
+            }
+
+            if (boolClicked == false)
+            {
+                boolClicked = true;
+
+           
+
+                int childCount = VisualTreeHelper.GetChildrenCount((sender as ToggleButton).Parent);
+                for (int i = 0; i < childCount; i++)
+                {
+                    ToggleButton elm = null;
+                    elm = VisualTreeHelper.GetChild((sender as ToggleButton).Parent, i) as ToggleButton;
+
+                    if (elm != null)
+                        elm.IsChecked = false;
+                }
+                (sender as ToggleButton).IsChecked = true;
+
+          
+
+
+                if ((sender as ToggleButton).Name == "BtnSystemScanMode")
+                {
+                    if (ScanModeMain != (int)(ScanMode.SystemScan))
+                    {
+                        ScanModeMain = 0;
+                        setUI();
+                    }
+                }
+                else if ((sender as ToggleButton).Name == "BtnAdobeLightRoomMode")
+                {
+                    if (ScanModeMain != (int)(ScanMode.LightRoomClassic))
+                    {
+                        setUI();
+                    }
+                }
+                else if ((sender as ToggleButton).Name == "BtnCloudMode")
+                {
+                    if (ScanModeMain != (int)(ScanMode.CloudMode))
+                    {
+                        setUI();
+                    }
+                }
+                boolClicked = false;
+            }
+        }
+        public void setUI()
+        {
+            if (scanModeOperation == ScanMode.ScanByDate)
+            {
+                if (txtAddFiles != null)
+                {
+                    txtAddFiles.Text = "Add Path";
+                    lstBoxAddPath.Items.Clear();
+                }
+            }
+            else if (scanModeOperation == ScanMode.LightRoomClassic)
+            {
+                lstBoxAddPath.Items.Clear();//same in all light room operations
+                rbSimilarMatch.IsChecked = true;
+
+                if (Functions.IsLightRoomInsatalled())
+                {
+                    string target = Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures) + @"\Lightroom\Lightroom Catalog.lrcat";
+                    if (File.Exists(target))
+                    {
+                        txtAddFiles.Text = "Add Catalog";
+                        lstBoxAddPath.Items.Insert(0, target);
+                        lstBoxAddPath.SelectedIndex = 0;
+                    }
+                    else
+                    {
+                        CustomMessageBox.Show(win, "Please install/update Adobe Lightroom to use this feature.", "BriveTia", MessageBoxButton.OK, MessageBoxImage.Information);
+                    }
+                }
+                else
+                {
+                    CustomMessageBox.Show(win, "Please install/update Adobe Lightroom to use this feature.", "BriveTia", MessageBoxButton.OK, MessageBoxImage.Information);
+                }
+            }
+            else if (scanModeOperation == ScanMode.LightRoomCC)
+            {
+                lstBoxAddPath.Items.Clear();//same in all light room operations
+                rbSimilarMatch.IsChecked = true;
+                if (Functions.IsLightRoomInsatalled())
+                {
+                    txtAddFiles.Text = "Add Path";
+                    string[] f = null;
+                    string Newpath = System.IO.Path.Combine(new string[]{Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData)}) + @"\Adobe\Lightroom CC\Data\";
+                    f = Directory.Exists(Newpath) ? System.IO.Directory.GetDirectories(Newpath, "Originals", SearchOption.AllDirectories) : new string[0];
+                    if (f.Length > 0 && Directory.Exists(f[0]))
+                    {
+                        ListBoxItem li = new ListBoxItem();
+                        li.Content = f[0];
+                        scanModeOperation = ScanMode.SystemScan;
+                        lstBoxAddPath.Items.Insert(0, li);
+                        lstBoxAddPath.SelectedIndex = 0;
+
+
+                    }
+                    else
+                    {
+                        CustomMessageBox.Show(win, "Please install/update Adobe Lightroom to use this feature.", "BriveTia", MessageBoxButton.OK, MessageBoxImage.Information);
+
+                    }
+                }
+                else
+                {
+                    CustomMessageBox.Show(win, "Please install/update Adobe Lightroom to use this feature.", "BriveTia", MessageBoxButton.OK, MessageBoxImage.Information);
+                }
+            }
+            else if (scanModeOperation == ScanMode.ScanByImage)
+            {
+                lstBoxAddPath.Visibility = Visibility.Collapsed;
+                lstBoxAddFile.Visibility = Visibility.Visible;
+
+                lstBoxAddPath.Items.Clear();
+                rbSimilarMatch.IsChecked = true;
+                txtAddFiles.Text = "Target Path";
+            }
+            else if (scanModeOperation == ScanMode.ImageOrganizer)
+            {
+                lstBoxAddPath.Items.Clear();
+            }
+        }
+
+        public string getDestinationPath()
+        {
+            string destinatonPath ="";
+
+            var dialog = new Microsoft.WindowsAPICodePack.Dialogs.CommonOpenFileDialog();
+            dialog.IsFolderPicker = true;
+            if (dialog.ShowDialog() == Microsoft.WindowsAPICodePack.Dialogs.CommonFileDialogResult.Ok)
+            {
+            
+                destinatonPath = dialog.FileName;
+            }
+            return destinatonPath;
+        }
+        private void cmbxOrganizeAs_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            ComboBox obj = (ComboBox)sender; 
+            try
+            {
+                string selection = ((ComboBoxItem)((ComboBox)sender).SelectedItem).Name;
+
+                if (selection == "ymd")
+                {
+
+                    organizeAs = OrganizeAs.YMD;
+     
+                    dataBindToTree(destinatonPath.Text, dateFormat);
+                  
+                }
+                if (selection == "ym")
+                {
+
+                    organizeAs = OrganizeAs.YM;
+
+                    dataBindToTree1(destinatonPath.Text, dateFormat);
+
+                }
+
+                if (selection == "y")
+                {
+
+                    organizeAs = OrganizeAs.Y;
+
+                    dataBindToTree2(destinatonPath.Text, dateFormat);
+
+                }
+
+
+            }
+            catch (Exception ex)
+            {
+            }
+        }
+        private void cmbxDateTaken_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            ComboBox obj = (ComboBox)sender; 
+            try
+            {
+                string selection = ((ComboBoxItem)((ComboBox)sender).SelectedItem).Name;
+
+                if (selection == "dateTaken")
+                {
+                    organizeBy = OrganizeBy.dateTaken;
+                  
+                  
+          
+                }
+                if (selection == "dateCreated")
+                {
+                    organizeBy = OrganizeBy.dateCreated;
+           
+                 
+                }
+
+                if (selection == "dateModified")
+                {
+                    organizeBy = OrganizeBy.DateModified;
+    
+                   
+                }  
+
+            }
+            catch (Exception ex)
+            {
+            }
+        }
+
+        private void cmbxDateFormat_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            ComboBox CmBox = (ComboBox)sender; //get the selected combobox which is fired the event
+            try
+            {
+                string selection = ((ComboBoxItem)((ComboBox)sender).SelectedItem).Name;
+
+                if (cmbxOrganizeAs != null)
+                {
+                    if (selection == "yemoda")
+                    {
+
+                        ymd.Content = "Year/Month/Day";
+                        ym.Content = "Year/Month/";
+                        y.Content = "Year";
+                        dateFormat = DateFormat.YMD;
+                        ymd.IsSelected = true;
+                        dataBindToTree(destinatonPath.Text, dateFormat);
+
+                    }
+                    if (selection == "modaye")
+                    {
+
+                        ymd.Content = "Month/Day/Year";
+                        ym.Content = "Month/Day";
+                        y.Content = "Month";
+                        dateFormat = DateFormat.MDY;
+                        ymd.IsSelected = true;
+                        dataBindToTree(destinatonPath.Text, dateFormat);
+                    }
+
+                    if (selection == "danoye")
+                    {
+
+                        ymd.Content = "Day/Month/Year";
+                        ym.Content = "Day/Month";
+                        y.Content = "Day";
+                        dateFormat = DateFormat.DMY;
+                        ymd.IsSelected = true;
+                        dataBindToTree(destinatonPath.Text, dateFormat);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+            }
+        }
+
+        private void copyAll_Checked(object sender, RoutedEventArgs e)
+        {
+            fileOperation = FileOperation.copy;
+        }
+
+        private void moveAll_Checked(object sender, RoutedEventArgs e)
+        {
+            fileOperation = FileOperation.move;
+        }
+
+        private void btnBuy_Click(object sender, RoutedEventArgs e)
+        {
+            if (string.IsNullOrEmpty(VisualImageFinder.AppSettings.Settings.Default.PurchasePath))
+            {
+                System.Diagnostics.Process.Start(new ProcessStartInfo("https://www.photo-vendor.example/register.html"));
+            }
+            else
+            {
+                System.Diagnostics.Process.Start(new ProcessStartInfo(Settings.Default.PurchasePath));
+            }
+        }
+    
+    
+        protected void CM_OpenFile_Click(object sender, RoutedEventArgs e)
+        {
+            var item = lvImages.SelectedItem as ImageInfo;
+            if (item == null)
+                return;
+            if (File.Exists(item.FilePath))
+                Process.Start(item.FilePath);
+
+        }
+        protected void CM_OpenFileLocation_Click(object sender, RoutedEventArgs e)
+        {
+            lvImages.IsEnabled = false;
+            ImageInfo selectedgroup = (ImageInfo)lvImages.SelectedItem;
+            if (selectedgroup == null)
+            {
+                lvImages.IsEnabled = true;
+                return;
+            }
+            string windir = Environment.GetEnvironmentVariable("windir");
+            if (string.IsNullOrEmpty(windir.Trim()))
+            {
+                windir = @"C:\Windows\"; //on windows XP
+            }
+            if (!windir.EndsWith(@"\"))
+            {
+                windir += @"\";
+            }
+            FileInfo fileInfo = null;
+            fileInfo = new System.IO.FileInfo(selectedgroup.FilePath);
+            if (System.IO.File.Exists(selectedgroup.FilePath))
+            {
+                Process prc = new Process();
+
+                prc.StartInfo.FileName = windir + "explorer.exe";
+                prc.StartInfo.Arguments = "/select, \"" + fileInfo.FullName + "\"";
+                prc.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
+                prc.StartInfo.WorkingDirectory = windir;
+                prc.Start();
+            }
+            else
+            {
+                CustomMessageBox.Show("File not found.", "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
+            }
+            lvImages.IsEnabled = true;
+        }
+
+        protected void CM_OpenFileProperties_Click(object sender, RoutedEventArgs e)
+        {
+            var item = lvImages.SelectedItem as ImageInfo;
+            if (item == null)
+                return;
+            Functions.ShowFileProperties(item.FilePath);
+        }
+
+
+    }
+
+}
