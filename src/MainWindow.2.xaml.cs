@@ -11,7 +11,6 @@ using CustomEnumerator;
 using Microsoft.Win32;
 using VisualImageFinder.Common;
 using VisualImageFinder.Core;
-using VisualImageFinder.Imaging;
 using System.Windows.Media;
 using System.Runtime.InteropServices;
 using System.Windows.Media.Animation;
@@ -21,7 +20,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Windows.Threading;
 using System.Windows.Forms.VisualStyles;
-using EyeOpen.Imaging.Codecs;
 using Color = System.Windows.Media.Color;
 using ColorConverter = System.Windows.Media.ColorConverter;
 using Image = System.Windows.Controls.Image;
@@ -40,19 +38,10 @@ using ContextMenu = System.Windows.Controls.ContextMenu;
 using TextBox = System.Windows.Controls.TextBox;
 using ToolTip = System.Windows.Controls.ToolTip;
 using System.Data.SQLite;
-using Zeroit.Framework.FileDuplicateFinder.Helpers;
-using VisualImageFinder.Imaging.Common;
-using VisualImageFinder.Core.Duplicates;
 using Microsoft.WindowsAPICodePack.Dialogs;
-using System.Data.SqlDataProvider;
 using System.Windows.Documents;
 using System.Windows.Controls.Primitives;
-using VisualImageFinder.Core.Resources;
 using System.Security.Cryptography;
-using VisualImageFinder.DBExceptions;
-using Zeroit.Framework.FileDuplicateFinder;
-using Zeroit.Framework.FileDuplicateFinder.Transmitter;
-using Zeroit.Framework.FileDuplicateFinder.Comparer;
 
 
 namespace VisualImageFinder

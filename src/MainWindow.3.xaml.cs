@@ -22,7 +22,6 @@ using CustomEnumerator;
 using System.Xml;
 using VisualImageFinder.Common;
 using EyeOpen.Imaging;
-using Microsoft.WindowsAPICodePack.Shell;
 using VisualImageFinder.Core;
 using System.Xml.Linq;
 

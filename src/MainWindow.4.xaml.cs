@@ -23,8 +23,8 @@ using VisualImageFinder.Model;
 using VisualImageFinder.UserControls;
 using EyeOpen.Imaging;
 using System.Windows.Threading;
-using Microsoft.WindowsAPICodePack.Shell;
 
+using static VisualImageFinder.Common.Functions;
 using lr = VisualImageFinder.Model.LrDatabaseMapping;
 using System.IO.Compression;
 using System.Windows.Controls;
@@ -180,7 +180,7 @@ namespace VisualImageFinder
                             DestPath = dest + @"\" + _DateInfo.year.ToString() + @"\" + _DateInfo.month.ToString();
                         }
                     }
-                    if (organizeAs == OrganizeAs.Y_M_D)
+                    if (organizeAs == OrganizeAs.YMD)
                     {
                         if (dateFormat == DateFormat.YMD)
                         {

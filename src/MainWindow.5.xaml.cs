@@ -11,7 +11,6 @@ using System.Threading;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
 using System.IO;
-using VisualImageFinder.Css;
 using VisualImageFinder.Helper;
 using VisualImageFinder.Model;
 using System.Windows.Media.Animation;
@@ -19,8 +18,6 @@ using System.Windows.Threading;
 using EyeOpen.Imaging;
 using System.Drawing.Imaging;
 using VisualImageFinder.UserControls;
-using EyeOpen.Imaging.ColorSpaces;
-using EyeOpen.Imaging.Preprocessing;
 using VisualImageFinder.preferences;
 
 namespace VisualImageFinder

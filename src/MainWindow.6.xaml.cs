@@ -1,7 +1,5 @@
-using ApLogic.Importing.DumpToODBC;
 using CustomEnumerator;
 using EyeOpen.Imaging;
-using FileManagement;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -18,13 +16,10 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using VisualImageFinder.AppSettings;
 using VisualImageFinder.Common;
-using VisualImageFinder.Common.MessageService;
 using VisualImageFinder.Core;
-using VisualImageFinder.Core.Localization;
 using VisualImageFinder.Helper;
 using VisualImageFinder.Model;
 using VisualImageFinder.UserControls;
-using VisualImageFinder.ViewModel;
 namespace VisualImageFinder
 {
     public partial class MainWindow : Window
@@ -624,7 +619,7 @@ namespace VisualImageFinder
 
                 if (selection == "dateTaken")
                 {
-                    organizeBy = OrganizeBy.dateTaken;
+                    organizeBy = OrganizeBy.DateTaken;
                   
                   
           
