@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using CustomEnumerator;
+using CustomEnumerator.Model;
+using EyeOpen.Imaging;
+using VisualImageFinder.Common;
+using Xunit;
+
+namespace VisualImageFinder.Tests
+{
+    /// <summary>
+    /// The scan's file walker, file helpers and the three picture comparisons drawList relies on.
+    /// </summary>
+    public class ScanTests : IDisposable
+    {
+        private readonly string root = Path.Combine(Path.GetTempPath(), "ScanTests_" + Guid.NewGuid().ToString("N"));
+
+        public ScanTests()
+        {
+            Directory.CreateDirectory(root);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(root, true);
+        }
+
+        private string Write(string relativePath, string content)
+        {
+            string path = Path.Combine(root, relativePath);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, content);
+            return path;
+        }
+
+        [Fact]
+        public void EnumerateFilesOnly_ReturnsOnlyWantedFilesOnce_AndRaisesStop()
+        {
+            Write("inc/a.jpg", "a");
+            Write("inc/sub/b.PNG", "b");
+            Write("inc/sub/deeper/c.jpg", "c");
+            Write("inc/skip/inner/d.jpg", "d");
+            Write("inc/$RECYCLE.BIN/e.jpg", "e");
+            Write("inc/empty.jpg", "");
+            Write("inc/notes.txt", "n");
+            // Windows hides by attribute; Mono ignores SetAttributes(Hidden) but reports dot-names as hidden.
+            string hiddenFile = Write("inc/.hidden.jpg", "h");
+            string hiddenDir = Path.GetDirectoryName(Write("inc/.hiddendir/f.jpg", "f"));
+            File.SetAttributes(hiddenFile, File.GetAttributes(hiddenFile) | FileAttributes.Hidden);
+            File.SetAttributes(hiddenDir, File.GetAttributes(hiddenDir) | FileAttributes.Hidden);
+            Assert.True((File.GetAttributes(hiddenFile) & FileAttributes.Hidden) != 0);
+            Assert.True((File.GetAttributes(hiddenDir) & FileAttributes.Hidden) != 0);
+
+            EnumerationParameter pm = new EnumerationParameter
+            {
+                FileSearchPattern = "*.*",
+                SearchDefindFileTypes = true,
+                IgnoreRecycleBinFile = true,
+                IgnoreHiddenFile = true,
+                IgnoreSystemFile = true,
+                IgnoreZeroBytesFile = true
+            };
+            pm.IncludedDirectories.Add(Path.Combine(root, "inc"));
+            pm.IncludedDirectories.Add(Path.Combine(root, "inc", "sub"));
+            pm.ExcludedDirectories.Add(Path.Combine(root, "inc", "SKIP"));
+            pm.IncludedExtensions.AddRange(new[] { ".jpg", ".png" });
+
+            FileEnumerator enumerator = new FileEnumerator();
+            int progress = 0;
+            List<ScanProgressEventArgs> stops = new List<ScanProgressEventArgs>();
+            enumerator.OnScanProgress += (s, e) => progress++;
+            enumerator.OnScanStop += (s, e) => stops.Add(e);
+
+            List<FileInfo> files = enumerator.EnumerateFilesOnly(pm);
+
+            Assert.Equal(new[] { "a.jpg", "b.PNG", "c.jpg" }, files.Select(f => f.Name).OrderBy(n => n, StringComparer.Ordinal));
+            Assert.True(progress > 0);
+            Assert.Equal(3, Assert.Single(stops).FileCount);
+        }
+
+        [Fact]
+        public void GetMD5HashFromFile_IsEqualOnlyForEqualContent()
+        {
+            byte[] first = Functions.GetMD5HashFromFile(Write("1.bin", "same"));
+            byte[] second = Functions.GetMD5HashFromFile(Write("2.bin", "same"));
+            byte[] other = Functions.GetMD5HashFromFile(Write("3.bin", "other"));
+            Assert.Equal(first, second);
+            Assert.NotEqual(first, other);
+        }
+
+        [Theory]
+        [InlineData(0L, "0 B")]
+        [InlineData(1023L, "1023 B")]
+        [InlineData(1024L, "1 KB")]
+        [InlineData(1572864L, "1.5 MB")]
+        [InlineData(2147483648L, "2 GB")]
+        public void BytesToString_StepsBy1024(long bytes, string expected)
+        {
+            Assert.Equal(expected.Replace(".", CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator), Functions.BytesToString(bytes));
+        }
+
+        private string SavePicture(string name, int width, int height, bool other)
+        {
+            string path = Path.Combine(root, name);
+            using (Bitmap bitmap = new Bitmap(400, 300))
+            using (Graphics g = Graphics.FromImage(bitmap))
+            using (LinearGradientBrush gradient = new LinearGradientBrush(new Rectangle(0, 0, 400, 300), other ? Color.Black : Color.Navy, other ? Color.Yellow : Color.White, other ? 90f : 0f))
+            {
+                g.FillRectangle(gradient, 0, 0, 400, 300);
+                g.FillEllipse(other ? Brushes.White : Brushes.Red, other ? 20 : 220, 40, 140, 140);
+                g.FillRectangle(other ? Brushes.DarkGreen : Brushes.Black, other ? 250 : 30, 180, 120, 90);
+                using (Bitmap sized = new Bitmap(bitmap, width, height))
+                {
+                    sized.Save(path, ImageFormat.Png);
+                }
+            }
+            return path;
+        }
+
+        // As getImageDatail prepares a picture: an 80-wide thumbnail, then 16x16 for ComparableImage.
+        private static Tuple<ulong, List<bool>, ComparableImage> Prepare(string path)
+        {
+            using (Image image = Image.FromFile(path))
+            using (Image thumb = image.GetThumbnailImage(80, 60 * image.Height / image.Width, null, IntPtr.Zero))
+            {
+                return Tuple.Create(CalculatedHash.AverageHash(thumb), CalculatedHash.GetHash(new Bitmap(thumb)), new ComparableImage(new Bitmap(thumb, 16, 16)));
+            }
+        }
+
+        private static bool PassesDrawList(string first, string second)
+        {
+            Tuple<ulong, List<bool>, ComparableImage> a = Prepare(first);
+            Tuple<ulong, List<bool>, ComparableImage> b = Prepare(second);
+            return CalculatedHash.Similarity(a.Item1, b.Item1) >= 80
+                && a.Item2.Zip(b.Item2, (x, y) => x == y).Count(eq => eq) >= 210
+                && a.Item3.CalculateSimilarity(b.Item3) >= 0.80;
+        }
+
+        [Fact]
+        public void Similarity_ResizedCopyPassesDrawList_DifferentPictureDoesNot()
+        {
+            string original = SavePicture("original.png", 400, 300, false);
+            Assert.True(PassesDrawList(original, SavePicture("resized.png", 200, 150, false)));
+            Assert.False(PassesDrawList(original, SavePicture("different.png", 400, 300, true)));
+        }
+
+        [Fact]
+        public void GetDateTakenFromImage_IsMinValueWithoutDate()
+        {
+            Assert.Equal(DateTime.MinValue, Functions.GetDateTakenFromImage(SavePicture("nodate.png", 40, 30, false)));
+            Assert.Equal(DateTime.MinValue, Functions.GetDateTakenFromImage(Path.Combine(root, "missing.jpg")));
+        }
+    }
+}
