@@ -862,7 +862,7 @@ namespace VisualImageFinder
 
         private void btnRemIncludeFile_Click(object sender, RoutedEventArgs e)
         {
-            select = Selected.file;
+            select = Selected.folder;
 
             lstBoxAddPath.Visibility = Visibility.Collapsed;
             lstBoxAddFile.Visibility = Visibility.Visible;

@@ -845,5 +845,42 @@ namespace VisualImageFinder
             }
         }
 
+        void pv_CancelActionEventHandler(object sender, RoutedEventArgs e)
+        {
+            showProgress.CancelActionEventHandler -= pv_CancelActionEventHandler;
+            foreach (BackgroundWorker worker in new[] { ExactMatchBackgroundLoader, FileLoadingWorker, OrganizerWorker, MoveToFolderWorker, MoveToBinWorker, PermanentDeleteLoader })
+            {
+                if (worker != null && worker.IsBusy)
+                {
+                    worker.CancelAsync();
+                }
+            }
+            pop.HidePopUp();
+            EnabledUI();
+        }
+
+        private void Enumerator_OnProgressEvent(object sender, ScanProgressEventArgs e)
+        {
+            this.Dispatcher.BeginInvoke(new Action(() =>
+            {
+                showProgress.Message1 = e.CurrentPath;
+                showProgress.TotlalFiles = e.FileCount.ToString();
+            }));
+        }
+
+        private void Enumerator_OnScanStop(object sender, ScanProgressEventArgs e)
+        {
+            this.Dispatcher.BeginInvoke(new Action(() =>
+            {
+                showProgress.Message1 = string.Empty;
+                showProgress.TotlalFiles = e.FileCount.ToString();
+            }));
+        }
+
+        private bool IsBetween(double value, double min, double max)
+        {
+            return value >= min && value <= max;
+        }
+
     }
 }

@@ -848,6 +848,37 @@ namespace VisualImageFinder
             }));
         }
 
+        private void FileLoadingWorker_DoWork(object sender, DoWorkEventArgs e)
+        {
+            List<FileInfo> files = e.Argument as List<FileInfo>;
+            LightRoomWorker = FileLoadingWorker;
+            getImageDatail(files.Select((file, index) => new lightRoomItems { file_id = index, file_path = file.FullName }).ToList());
+            if (FileLoadingWorker.CancellationPending)
+            {
+                e.Cancel = true;
+                return;
+            }
+            drawList();
+        }
+
+        private void FileLoadingWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            ExactMatchBackgroundLoader_RunWorkerCompleted(sender, e);
+        }
+
+        private string GetFileNameWithColliosion(string dst, string src)
+        {
+            string folder = System.IO.Path.GetDirectoryName(dst);
+            string name = System.IO.Path.GetFileNameWithoutExtension(src);
+            string extension = System.IO.Path.GetExtension(src);
+            string free = dst;
+            for (int number = 1; File.Exists(free); number++)
+            {
+                free = System.IO.Path.Combine(folder, name + " (" + number + ")" + extension);
+            }
+            return free;
+        }
+
         ObservableCollection<ImageInfo> getImageDatail(List<lightRoomItems> items)
         {
             int counter = 0;
@@ -878,6 +909,7 @@ namespace VisualImageFinder
                     info.FileSize = fInfo.Length;
                     info.Checked = false;
                     info.extension = System.IO.Path.GetExtension(fInfo.FullName);
+                    info.TakenDate = GetDateTakenFromImage(fInfo.FullName);
                     if (info.TakenDate == DateTime.MinValue)
                         info.isDateTakenAvailable = false;
                     else

@@ -144,6 +144,7 @@ namespace VisualImageFinder
 
         private void SelectAll()
         {
+            ShowProgress();
             if (lvImages.Items.Count > 0)
             {
                 try
@@ -151,7 +152,6 @@ namespace VisualImageFinder
                     BackgroundWorker workerWait = new BackgroundWorker();
                     workerWait.DoWork += delegate (object s, DoWorkEventArgs d)
                     {
-                        ShowProgress();
 
 
                         foreach (ImageInfo info in lvImages.Items)
@@ -187,6 +187,284 @@ namespace VisualImageFinder
 
         private void btnSelectAction_Click(object sender, RoutedEventArgs e)
         {
+            btnSelectAction.ContextMenu.PlacementTarget = btnSelectAction;
+            btnSelectAction.ContextMenu.IsOpen = true;
+        }
+
+        private void ActionMenu_Click(object sender, RoutedEventArgs e)
+        {
+            List<ImageInfo> items = lstVisualDuplicateImage.Where(item => item.Checked && !item.IsGroup && !item.ActionDone).ToList();
+            if (items.Count == 0)
+            {
+                CustomMessageBox.Show(win, "Please select the files first.", "PictureEcho", MessageBoxButton.OK, MessageBoxImage.Information);
+                return;
+            }
+            if (!_lockMoveButton.Wait(0))
+            {
+                return;
+            }
+
+            BackgroundWorker worker = new BackgroundWorker { WorkerReportsProgress = true, WorkerSupportsCancellation = true };
+            string folder = "";
+            Func<string, bool> operation = null;
+            string selection = ((MenuItem)sender).Name;
+            if (selection == "mnuMoveToFolder")
+            {
+                folder = getDestinationPath();
+                if (folder != "")
+                {
+                    MoveToFolderWorker = worker;
+                    operation = path => MoveFileToFolder(path, folder);
+                }
+            }
+            else if (selection == "mnuMoveToBin")
+            {
+                MoveToBinWorker = worker;
+                operation = path =>
+                {
+                    Microsoft.VisualBasic.FileIO.FileSystem.DeleteFile(path, Microsoft.VisualBasic.FileIO.UIOption.OnlyErrorDialogs, Microsoft.VisualBasic.FileIO.RecycleOption.SendToRecycleBin);
+                    return true;
+                };
+            }
+            else if (selection == "mnuDeletePermanently")
+            {
+                if (CustomMessageBox.Show(win, "Delete the selected files permanently? They cannot be restored.", "PictureEcho", MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.Yes)
+                {
+                    PermanentDeleteLoader = worker;
+                    operation = path =>
+                    {
+                        File.Delete(path);
+                        return true;
+                    };
+                }
+            }
+            if (operation == null)
+            {
+                _lockMoveButton.Release();
+                return;
+            }
+
+            worker.DoWork += (s, d) =>
+            {
+                List<string> done = new List<string>();
+                for (int i = 0; i < items.Count && !worker.CancellationPending; i++)
+                {
+                    worker.ReportProgress(i + 1, new string[] { items[i].FilePath });
+                    try
+                    {
+                        if (!File.Exists(items[i].FilePath) || !operation(items[i].FilePath))
+                        {
+                            continue;
+                        }
+                    }
+                    catch (Exception)
+                    {
+                        continue;
+                    }
+                    done.Add(items[i].FilePath);
+                    items[i].ActionDone = true;
+                    items[i].Checked = false;
+                    lstVisualDuplicateImage.First(group => group.IsGroup && group.GrpNumber == items[i].GrpNumber).ActionDone = true;
+                }
+                if (folder != "" && done.Count > 0)
+                {
+                    new HistoryManager().writeXML(folder, done);
+                }
+            };
+            worker.ProgressChanged += RestoreWorker_ProgressChanged;
+            worker.RunWorkerCompleted += (s, c) =>
+            {
+                _lockMoveButton.Release();
+                pop.HidePopUp();
+                lvImages.Items.Refresh();
+                if (c.Error != null)
+                {
+                    CustomMessageBox.Show(win, c.Error.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                }
+            };
+
+            showProgress.CancelActionEventHandler += pv_CancelActionEventHandler;
+            progressEnableScreen();
+            showProgress.minimum = 0;
+            showProgress.maximum = items.Count;
+            showProgress.TotlalFiles = items.Count.ToString();
+            pop.ShowPopUpWithContent(showProgress);
+            worker.RunWorkerAsync();
+        }
+
+        private bool MoveFileToFolder(string path, string folder)
+        {
+            string target = Path.Combine(folder, Path.GetFileName(path));
+            if (File.Exists(target))
+            {
+                return false;
+            }
+            File.Move(path, target);
+            return true;
+        }
+
+        private void btnSelectionOption_Click(object sender, RoutedEventArgs e)
+        {
+            btnSelectionOption.ContextMenu.PlacementTarget = btnSelectionOption;
+            btnSelectionOption.ContextMenu.IsOpen = true;
+        }
+
+        private void SelectionMenu_Click(object sender, RoutedEventArgs e)
+        {
+            string selection = ((MenuItem)sender).Name;
+            if (selection == "mnuSelectAll")
+            {
+                SelectAll();
+            }
+            else if (selection == "mnuUnselectAll")
+            {
+                UnSelectAll();
+            }
+            else if (selection == "mnuExceptLargest")
+            {
+                SelectAllExceptMostLargestSize();
+            }
+            else if (selection == "mnuExceptSmallest")
+            {
+                SelectAllExceptMostSmallestSize();
+            }
+            else if (selection == "mnuExceptNewest")
+            {
+                RecentCreated();
+            }
+            else if (selection == "mnuExceptOldest")
+            {
+                oldestCreated();
+            }
+            else if (selection == "mnuExceptHighestResolution")
+            {
+                SelectAllExceptMostRecentCreated();
+            }
+            else if (selection == "mnuExceptLowestResolution")
+            {
+                SelectAllExceptMostOldestCreated();
+            }
+            else if (selection == "mnuCustomSelection")
+            {
+                CustomSelector customSelector = new CustomSelector();
+                customSelector.CancelActionEventHandler += new RoutedEventHandler(CustomSelector_CloseDialog);
+                customSelector.ProcessSelectionEventHandler += new RoutedEventHandler(CustomSelector_ProcessSelectionEventHandler);
+                pop.ShowPopUpWithContent(customSelector);
+            }
+            EnableAfterOperation();
+        }
+
+        private void btnClearList_Click(object sender, RoutedEventArgs e)
+        {
+            ClearPerview();
+            ClearList();
+        }
+
+        private void ChkShowImagePriview_Click(object sender, RoutedEventArgs e)
+        {
+            IsPreviewChecked = ChkShowImagePriview.IsChecked == true;
+            ClearPerview();
+        }
+
+        private void lvImages_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            ClearPerview();
+            ImageInfo item = lvImages.SelectedItem as ImageInfo;
+            if (!IsPreviewChecked || item == null || item.IsGroup || !File.Exists(item.FilePath))
+            {
+                return;
+            }
+            try
+            {
+                System.Windows.Media.Imaging.BitmapImage picture = new System.Windows.Media.Imaging.BitmapImage();
+                using (FileStream stream = File.OpenRead(item.FilePath))
+                {
+                    picture.BeginInit();
+                    picture.CacheOption = System.Windows.Media.Imaging.BitmapCacheOption.OnLoad;
+                    picture.StreamSource = stream;
+                    picture.EndInit();
+                }
+                imgPreview.Source = picture;
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        private void btnIncludeDir_Click(object sender, RoutedEventArgs e)
+        {
+            if (scanModeOperation == ScanMode.LightRoomClassic)
+            {
+                Microsoft.Win32.OpenFileDialog dialog = new Microsoft.Win32.OpenFileDialog { Filter = "Lightroom Catalog|*.lrcat" };
+                if (dialog.ShowDialog() == true)
+                {
+                    Settings.Default.externalPath = dialog.FileName;
+                    lstBoxAddPath.Items.Clear();
+                    lstBoxAddPath.Items.Insert(0, dialog.FileName);
+                    lstBoxAddPath.SelectedIndex = 0;
+                }
+                return;
+            }
+            if (scanModeOperation == ScanMode.ScanByImage)
+            {
+                lstBoxAddPath.Visibility = Visibility.Visible;
+                select = Selected.file;
+            }
+            OpenFIleDialogue folderDialogue = new OpenFIleDialogue();
+            folderDialogue.CancelActionEventHandler += (s, a) => pop.HidePopUp();
+            folderDialogue.RegisterActionEventHandler += (s, a) =>
+            {
+                foreach (string folder in folderDialogue.selectedFolderNames)
+                {
+                    setPath(folder);
+                }
+                pop.HidePopUp();
+            };
+            pop.ShowPopUpWithContent(folderDialogue);
+        }
+
+        private void btnMoreSetting_Click(object sender, RoutedEventArgs e)
+        {
+            preferences.Preferences preferencesView = new preferences.Preferences();
+            preferencesView.CancelActionEventHandler += (s, a) => pop.HidePopUp();
+            pop.ShowPopUpWithContent(preferencesView);
+        }
+
+        private void Registered_Click(object sender, RoutedEventArgs e)
+        {
+            if (AppManager.IsAppLocalRegistered() || AppManager.IsAppRegistered())
+            {
+                ShowRegister();
+                return;
+            }
+            TrialLimitation trial = new TrialLimitation();
+            trial.CancelActionEventHandler += (s, a) => pop.HidePopUp();
+            trial.RegisterActionEventHandler += (s, a) => ShowRegister();
+            pop.ShowPopUpWithContent(trial);
+        }
+
+        private void ShowRegister()
+        {
+            Register register = new Register();
+            register.CancelActionEventHandler += (s, a) =>
+            {
+                pop.HidePopUp();
+                UpdateRegisteredText();
+            };
+            register.RegisterActionEventHandler += (s, a) => UpdateRegisteredText();
+            pop.ShowPopUpWithContent(register);
+        }
+
+        private void UpdateRegisteredText()
+        {
+            Registered.Content = (AppManager.IsAppLocalRegistered() || AppManager.IsAppRegistered()) ? "Registered" : "Register Now";
+        }
+
+        private void btnAbout_Click(object sender, RoutedEventArgs e)
+        {
+            About about = new About();
+            about.CancelActionEventHandler += (s, a) => pop.HidePopUp();
+            pop.ShowPopUpWithContent(about);
         }
 
 

@@ -211,6 +211,44 @@ namespace VisualImageFinder
 
         #endregion
 
+        #region Clear
+
+        private bool clearonModeChange()
+        {
+            if (CustomMessageBox.Show(win, "Warning! The scan results and the added paths will be cleared. Do you wish to change scan mode?", "PictureEcho", MessageBoxButton.YesNo, MessageBoxImage.Question) != MessageBoxResult.Yes)
+            {
+                return false;
+            }
+            ClearPerview();
+            ClearList();
+            lstBoxAddPath.Items.Clear();
+            lstBoxAddFile.Items.Clear();
+            scanByFile = "";
+            return true;
+        }
+
+        private void ClearList()
+        {
+            lstVisualDuplicateImage.Clear();
+            myImagesList.Clear();
+            GroupNo = 0;
+            duplicateImages = 0;
+            wastedSpace = 0;
+            txtTotalDuplicates.Text = "Duplicate Images (0)";
+            txtTotalGroups.Text = "Total Groups (0)";
+            txtWastedSpace.Text = "Wasted Space (0 B)";
+            btnClearList.IsEnabled = false;
+            btnSelectionOption.IsEnabled = false;
+            btnSelectAction.IsEnabled = false;
+        }
+
+        private void ClearPerview()
+        {
+            imgPreview.Source = null;
+        }
+
+        #endregion
+
         #region FolderPanel Events
         private void FolderPanel_DragEnter(object sender, System.Windows.DragEventArgs e)
         {
