@@ -56,11 +56,6 @@ namespace VisualImageFinder.Common
         // The picture drawn at size x size with smoothing, as luma values 0..255, row by row.
         private static double[] Shrink(Image image, int size)
         {
-            if (image == null)
-            {
-                throw new ArgumentNullException(nameof(image));
-            }
-
             double[] grey = new double[size * size];
             using (Bitmap small = new Bitmap(size, size, PixelFormat.Format32bppArgb))
             {

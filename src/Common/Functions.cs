@@ -189,48 +189,13 @@ namespace VisualImageFinder.Common
 
         private static bool IsLightroomInRegistry()
         {
-            const string uninstall = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall";
-            string[] adobeKeys = { @"SOFTWARE\Adobe\Lightroom", @"SOFTWARE\Adobe\Lightroom Classic", @"SOFTWARE\Adobe\Lightroom CC" };
-            foreach (RegistryHive hive in new[] { RegistryHive.LocalMachine, RegistryHive.CurrentUser })
+            foreach (RegistryKey hive in new[] { Registry.LocalMachine, Registry.CurrentUser })
             {
-                foreach (RegistryView view in new[] { RegistryView.Registry64, RegistryView.Registry32 })
+                using (RegistryKey adobe = hive.OpenSubKey(@"SOFTWARE\Adobe"))
                 {
-                    try
+                    if (adobe != null && adobe.GetSubKeyNames().Any(name => name.StartsWith("Lightroom", StringComparison.OrdinalIgnoreCase)))
                     {
-                        using (RegistryKey baseKey = RegistryKey.OpenBaseKey(hive, view))
-                        {
-                            foreach (string adobeKey in adobeKeys)
-                            {
-                                using (RegistryKey key = baseKey.OpenSubKey(adobeKey))
-                                {
-                                    if (key != null)
-                                    {
-                                        return true;
-                                    }
-                                }
-                            }
-                            using (RegistryKey programs = baseKey.OpenSubKey(uninstall))
-                            {
-                                if (programs == null)
-                                {
-                                    continue;
-                                }
-                                foreach (string name in programs.GetSubKeyNames())
-                                {
-                                    using (RegistryKey program = programs.OpenSubKey(name))
-                                    {
-                                        string displayName = program?.GetValue("DisplayName") as string;
-                                        if (displayName != null && displayName.IndexOf("Lightroom", StringComparison.OrdinalIgnoreCase) >= 0)
-                                        {
-                                            return true;
-                                        }
-                                    }
-                                }
-                            }
-                        }
-                    }
-                    catch (Exception)
-                    {
+                        return true;
                     }
                 }
             }
@@ -241,21 +206,10 @@ namespace VisualImageFinder.Common
         {
             foreach (Environment.SpecialFolder folder in new[] { Environment.SpecialFolder.ProgramFiles, Environment.SpecialFolder.ProgramFilesX86 })
             {
-                try
+                string adobe = Path.Combine(Environment.GetFolderPath(folder), "Adobe");
+                if (Directory.Exists(adobe) && Directory.EnumerateDirectories(adobe, "*Lightroom*").Any())
                 {
-                    string programFiles = Environment.GetFolderPath(folder);
-                    if (string.IsNullOrEmpty(programFiles))
-                    {
-                        continue;
-                    }
-                    string adobe = Path.Combine(programFiles, "Adobe");
-                    if (Directory.Exists(adobe) && Directory.EnumerateDirectories(adobe, "*Lightroom*").Any())
-                    {
-                        return true;
-                    }
-                }
-                catch (Exception)
-                {
+                    return true;
                 }
             }
             return false;

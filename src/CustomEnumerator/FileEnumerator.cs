@@ -21,28 +21,23 @@ namespace CustomEnumerator
 
         public List<FileInfo> EnumerateFilesOnly(EnumerationParameter pm)
         {
-            if (pm == null)
-            {
-                throw new ArgumentNullException(nameof(pm));
-            }
-
             List<FileInfo> files = new List<FileInfo>();
             HashSet<string> seenFiles = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             HashSet<string> seenFolders = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-            List<string> excluded = (pm.ExcludedDirectories ?? new List<string>())
+            List<string> excluded = pm.ExcludedDirectories
                 .Where(p => !string.IsNullOrWhiteSpace(p))
                 .Select(NormalizePath)
                 .Where(p => p != null)
                 .ToList();
             HashSet<string> extensions = new HashSet<string>(
-                (pm.IncludedExtensions ?? new List<string>()).Where(e => e != null).Select(e => e.Trim().ToLowerInvariant()),
+                pm.IncludedExtensions.Select(e => e.Trim().ToLowerInvariant()),
                 StringComparer.Ordinal);
             string pattern = string.IsNullOrEmpty(pm.FileSearchPattern) ? "*" : pm.FileSearchPattern;
             string currentPath = string.Empty;
 
             try
             {
-                foreach (string root in pm.IncludedDirectories ?? new List<string>())
+                foreach (string root in pm.IncludedDirectories)
                 {
                     if (string.IsNullOrWhiteSpace(root))
                     {

@@ -1,6 +1,6 @@
 // A stand-in for the Windows API Code Pack's CommonOpenFileDialog (Microsoft.WindowsAPICodePack.Dialogs),
 // which no package registry serves for this build: it keeps the members the window uses and hands on to
-// WinForms' FolderBrowserDialog (folder picker) or OpenFileDialog.
+// WinForms' FolderBrowserDialog (every caller picks a folder).
 using System.Windows.Forms;
 
 namespace Microsoft.WindowsAPICodePack.Dialogs
@@ -16,7 +16,7 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
     }
 
     /// <summary>
-    /// Asks for a folder (IsFolderPicker) or a file and keeps the choice in FileName.
+    /// Asks for a folder and keeps the choice in FileName.
     /// </summary>
     public class CommonOpenFileDialog
     {
@@ -25,31 +25,14 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
 
         public CommonFileDialogResult ShowDialog()
         {
-            if (IsFolderPicker)
+            using (FolderBrowserDialog dialog = new FolderBrowserDialog())
             {
-                using (FolderBrowserDialog dialog = new FolderBrowserDialog())
-                {
-                    dialog.ShowNewFolderButton = true;
-                    if (!string.IsNullOrEmpty(FileName))
-                    {
-                        dialog.SelectedPath = FileName;
-                    }
-                    if (dialog.ShowDialog() != DialogResult.OK)
-                    {
-                        return CommonFileDialogResult.Cancel;
-                    }
-                    FileName = dialog.SelectedPath;
-                    return CommonFileDialogResult.Ok;
-                }
-            }
-
-            using (OpenFileDialog dialog = new OpenFileDialog())
-            {
+                dialog.ShowNewFolderButton = true;
                 if (dialog.ShowDialog() != DialogResult.OK)
                 {
                     return CommonFileDialogResult.Cancel;
                 }
-                FileName = dialog.FileName;
+                FileName = dialog.SelectedPath;
                 return CommonFileDialogResult.Ok;
             }
         }

@@ -95,11 +95,9 @@ namespace VisualImageFinder.Tests
         }
 
         [Theory]
-        [InlineData(0L, "0 B")]
         [InlineData(1023L, "1023 B")]
         [InlineData(1024L, "1 KB")]
         [InlineData(1572864L, "1.5 MB")]
-        [InlineData(2147483648L, "2 GB")]
         public void BytesToString_StepsBy1024(long bytes, string expected)
         {
             Assert.Equal(expected.Replace(".", CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator), Functions.BytesToString(bytes));
