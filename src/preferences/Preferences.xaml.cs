@@ -138,22 +138,6 @@ namespace VisualImageFinder.preferences
             return string.Join(", ", extensions.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries));
         }
 
-        /// <summary>
-        /// Whether the excluded list already holds this folder (case and a trailing "\" do not count).
-        /// </summary>
-        private bool IsExcludedPathListed(string path)
-        {
-            string wanted = path.TrimEnd('\\');
-            foreach (string item in lstExcludedPaths.Items)
-            {
-                if (string.Equals(item.TrimEnd('\\'), wanted, StringComparison.OrdinalIgnoreCase))
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
         #endregion
 
         #region Events
@@ -165,18 +149,9 @@ namespace VisualImageFinder.preferences
                 IsFolderPicker = true
             };
 
-            if (dialog.ShowDialog() == CommonFileDialogResult.Ok)
+            if (dialog.ShowDialog() == CommonFileDialogResult.Ok && !lstExcludedPaths.Items.Contains(dialog.FileName))
             {
-                string path = dialog.FileName;
-                if (string.IsNullOrEmpty(path))
-                {
-                    return;
-                }
-
-                if (!IsExcludedPathListed(path))
-                {
-                    lstExcludedPaths.Items.Add(path);
-                }
+                lstExcludedPaths.Items.Add(dialog.FileName);
             }
         }
 
@@ -190,14 +165,7 @@ namespace VisualImageFinder.preferences
 
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
-            try
-            {
-                SaveSettings();
-            }
-            catch (Exception ex)
-            {
-                MessageBox.Show("The preferences apply to this session but could not be stored: " + ex.Message, "PictureEcho", MessageBoxButton.OK, MessageBoxImage.Warning);
-            }
+            SaveSettings();
 
             var newEventArgs = new RoutedEventArgs(Preferences.CancelActionEvent);
             RaiseEvent(newEventArgs);
