@@ -9,6 +9,7 @@ using System.Linq;
 using CustomEnumerator;
 using CustomEnumerator.Model;
 using EyeOpen.Imaging;
+using VisualImageFinder.AppSettings;
 using VisualImageFinder.Common;
 using Xunit;
 
@@ -69,7 +70,9 @@ namespace VisualImageFinder.Tests
             pm.IncludedDirectories.Add(Path.Combine(root, "inc"));
             pm.IncludedDirectories.Add(Path.Combine(root, "inc", "sub"));
             pm.ExcludedDirectories.Add(Path.Combine(root, "inc", "SKIP"));
-            pm.IncludedExtensions.AddRange(new[] { ".jpg", ".png" });
+            // As setExtensions fills them for a similar match with JPEG and PNG checked.
+            pm.IncludedExtensions.AddRange(Settings.Default.extJPEG.ToLower().Split(';'));
+            pm.IncludedExtensions.AddRange(Settings.Default.extPNG.ToLower().Split(';'));
 
             FileEnumerator enumerator = new FileEnumerator();
             int progress = 0;
