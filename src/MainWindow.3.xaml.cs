@@ -701,7 +701,7 @@ namespace VisualImageFinder
                             }
                             else
                             {
-                                if (myImagesList[i].isDateTakenAvailable || myImagesList[j].isDateTakenAvailable && searchOption != 3)
+                                if ((myImagesList[i].isDateTakenAvailable || myImagesList[j].isDateTakenAvailable) && searchOption != 3)
                                 {
                                     continue;
                                 }

@@ -461,7 +461,7 @@ namespace VisualImageFinder
                 {
                     hash1 = 75;
                     hash2 = 200;
-                    hash3 = 75;
+                    hash3 = 0.75;
                     timeDiff = 5;
 
                 }
