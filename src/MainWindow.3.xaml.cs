@@ -787,6 +787,10 @@ namespace VisualImageFinder
                         }
                     }
                 }
+                if (scanModeOperation == ScanMode.ScanByImage)
+                {
+                    break;
+                }
             }
         }
         private void startScan()

@@ -658,6 +658,10 @@ namespace VisualImageFinder
                 }
             }
             lstAddedImages.Clear();
+            if (scanModeOperation == ScanMode.ScanByImage && (myImagesList.Count == 0 || myImagesList[0].FilePath != files[0].FullName))
+            {
+                myImagesList.Clear();
+            }
 
             this.Dispatcher.BeginInvoke(new Action(() =>
             {
@@ -851,6 +855,10 @@ namespace VisualImageFinder
         private void FileLoadingWorker_DoWork(object sender, DoWorkEventArgs e)
         {
             List<FileInfo> files = e.Argument as List<FileInfo>;
+            if (scanModeOperation == ScanMode.ScanByImage)
+            {
+                files = files.Where((file, index) => index == 0 || file.FullName != files[0].FullName).ToList();
+            }
             LightRoomWorker = FileLoadingWorker;
             getImageDatail(files.Select((file, index) => new lightRoomItems { file_id = index, file_path = file.FullName }).ToList());
             if (FileLoadingWorker.CancellationPending)
