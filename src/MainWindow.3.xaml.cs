@@ -47,6 +47,7 @@ namespace VisualImageFinder
                         if (uriBuilder.Segments.Length == 1 || uriBuilder.PathAndQuery.Equals("/"))
                         {
                             CustomMessageBox.Show(this, "Please select valid UNC Path", "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                            EnabledUI();
                             return false;
                         }
                     }
@@ -287,6 +288,7 @@ namespace VisualImageFinder
                         if (lstBoxAddFile.Items.Count == 0)
                         {
                             CustomMessageBox.Show(this, "Please add source file.", "BriveTia", MessageBoxButton.OK, MessageBoxImage.Information);
+                            EnabledUI();
                             return;
                         }
                         else
