@@ -405,9 +405,10 @@ namespace VisualImageFinder
                 }
                 return;
             }
+            lstBoxAddPath.Visibility = Visibility.Visible;
+            lstBoxAddFile.Visibility = Visibility.Collapsed;
             if (scanModeOperation == ScanMode.ScanByImage)
             {
-                lstBoxAddPath.Visibility = Visibility.Visible;
                 select = Selected.file;
             }
             OpenFIleDialogue folderDialogue = new OpenFIleDialogue();
