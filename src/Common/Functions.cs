@@ -149,8 +149,7 @@ namespace VisualImageFinder.Common
         {
             try
             {
-                using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-                using (System.Drawing.Image image = System.Drawing.Image.FromStream(stream, false, false))
+                using (System.Drawing.Image image = System.Drawing.Image.FromFile(path))
                 {
                     if (Array.IndexOf(image.PropertyIdList, DateTimeOriginalTag) < 0)
                     {

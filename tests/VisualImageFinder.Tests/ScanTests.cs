@@ -6,6 +6,7 @@ using System.Drawing.Imaging;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text;
 using CustomEnumerator;
 using CustomEnumerator.Model;
 using EyeOpen.Imaging;
@@ -152,10 +153,27 @@ namespace VisualImageFinder.Tests
         }
 
         [Fact]
-        public void GetDateTakenFromImage_IsMinValueWithoutDate()
+        public void GetDateTakenFromImage_ReadsDateTimeOriginalElseMinValue()
         {
             Assert.Equal(DateTime.MinValue, Functions.GetDateTakenFromImage(SavePicture("nodate.png", 40, 30, false)));
             Assert.Equal(DateTime.MinValue, Functions.GetDateTakenFromImage(Path.Combine(root, "missing.jpg")));
+
+            byte[] jpeg;
+            using (Bitmap bitmap = new Bitmap(16, 16))
+            using (MemoryStream stream = new MemoryStream())
+            {
+                bitmap.Save(stream, ImageFormat.Jpeg);
+                jpeg = stream.ToArray();
+            }
+            // APP1 "Exif": little-endian TIFF header, IFD0 with the Exif IFD pointer (0x8769), Exif IFD with DateTimeOriginal (0x9003).
+            byte[] exif = new byte[] { 0xFF, 0xE1, 0, 72, (byte)'E', (byte)'x', (byte)'i', (byte)'f', 0, 0,
+                (byte)'I', (byte)'I', 42, 0, 8, 0, 0, 0,
+                1, 0, 0x69, 0x87, 4, 0, 1, 0, 0, 0, 26, 0, 0, 0, 0, 0, 0, 0,
+                1, 0, 0x03, 0x90, 2, 0, 20, 0, 0, 0, 44, 0, 0, 0, 0, 0, 0, 0 }
+                .Concat(Encoding.ASCII.GetBytes("2019:07:04 10:20:30\0")).ToArray();
+            string dated = Path.Combine(root, "dated.jpg");
+            File.WriteAllBytes(dated, jpeg.Take(2).Concat(exif).Concat(jpeg.Skip(2)).ToArray());
+            Assert.Equal(new DateTime(2019, 7, 4, 10, 20, 30), Functions.GetDateTakenFromImage(dated));
         }
     }
 }
