@@ -311,7 +311,7 @@ namespace VisualImageFinder.AppSettings
         }
 
         [global::System.Configuration.UserScopedSettingAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://www.product-help.example/videos")]
         public string VedeoPath
         {
             get
