@@ -361,7 +361,7 @@ namespace VisualImageFinder
             else
             {
                 handleSelection = true;
-                cmboxScan.SelectedItem = e.RemovedItems;
+                cmboxScan.SelectedItem = e.AddedItems[0];
 
             }
 
