@@ -69,6 +69,15 @@ namespace VisualImageFinder
                     pop.HidePopUp();
                 }));
             }
+            else if (e.Error != null)
+            {
+                this.Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    EnabledUI();
+                    pop.HidePopUp();
+                    CustomMessageBox.Show(this, e.Error.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                }));
+            }
             else
             {
                 this.Dispatcher.BeginInvoke(new Action(() =>
@@ -85,6 +94,7 @@ namespace VisualImageFinder
             int counter = 1;
             int totalFiles = files.Count;
             List<DateInfo> dateinfo = new List<DateInfo>();
+            filesAdded.Clear();
             this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new ThreadStart(() =>
             {
                 this.Dispatcher.BeginInvoke(new Action(() =>
@@ -308,7 +318,7 @@ namespace VisualImageFinder
                 if (Directory.Exists(file.destPath))
                 {
                     string src = file.FilePath;
-                    string dst = file.destPath + "\\" + file.FileName;
+                    string dst = GetFileNameWithColliosion(file.destPath + "\\" + file.FileName, src);
 
                     if (!File.Exists(dst))
                     {
