@@ -75,7 +75,7 @@ namespace VisualImageFinder
                     {
                         bool IsGroupActionTaken = false;
                         int i = 0;
-                        foreach (ImageInfo item in lvImages.Items)
+                        foreach (ImageInfo item in lstVisualDuplicateImage)
                         {
                             i++;
                             if (!item.IsGroup)
@@ -97,9 +97,9 @@ namespace VisualImageFinder
 
                                 if (OriginalItem != null && OriginalItem.GrpNumber != item.GrpNumber)
                                 {
-                                    if (!lvImages.Items.Cast<ImageInfo>().Any(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false && j.Checked == false))
+                                    if (!lstVisualDuplicateImage.Any(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false && j.Checked == false))
                                     {
-                                        lvImages.Items.Cast<ImageInfo>().FirstOrDefault(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).Checked = false;
+                                        lstVisualDuplicateImage.FirstOrDefault(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).Checked = false;
                                     }
                                     OriginalItem = item;
                                 }
@@ -108,11 +108,11 @@ namespace VisualImageFinder
                                     OriginalItem = item;
                                 }
 
-                                if (i == lvImages.Items.Count)
+                                if (i == lstVisualDuplicateImage.Count)
                                 {
-                                    if (!lvImages.Items.Cast<ImageInfo>().Any(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false && j.Checked == false))
+                                    if (!lstVisualDuplicateImage.Any(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false && j.Checked == false))
                                     {
-                                        lvImages.Items.Cast<ImageInfo>().FirstOrDefault(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).Checked = false;
+                                        lstVisualDuplicateImage.FirstOrDefault(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).Checked = false;
                                     }
                                 }
                             }
@@ -128,6 +128,8 @@ namespace VisualImageFinder
                         {
                             SetFormActive();
                             CustomMessageBox.Show(c.Error.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                            lvImages.IsEnabled = true;
+                            btnSelectAction.IsEnabled = true;
                             return;
                         }
                         lvImages.Items.Refresh();
@@ -185,7 +187,7 @@ namespace VisualImageFinder
                     {
                         int i = 0;
                         bool IsGroupActionTaken = false;
-                        foreach (ImageInfo item in lvImages.Items)
+                        foreach (ImageInfo item in lstVisualDuplicateImage)
                         {
                             i++;
                             if (!item.IsGroup)
@@ -200,7 +202,7 @@ namespace VisualImageFinder
 
                                 if (OriginalItem != null && OriginalItem.GrpNumber != item.GrpNumber)
                                 {
-                                    ImageInfo obj = lvImages.Items.Cast<ImageInfo>().Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.FileSize == originalSize);
+                                    ImageInfo obj = lstVisualDuplicateImage.Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.FileSize == originalSize);
                                     obj.Checked = false;
                                     OriginalItem = item;
                                     originalSize = item.FileSize;
@@ -211,9 +213,9 @@ namespace VisualImageFinder
                                     OriginalItem = item;
                                 }
 
-                                if (i == lvImages.Items.Count && originalSize != long.MaxValue)
+                                if (i == lstVisualDuplicateImage.Count && originalSize != long.MaxValue)
                                 {
-                                    ImageInfo obj = lvImages.Items.Cast<ImageInfo>().Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.FileSize == originalSize);
+                                    ImageInfo obj = lstVisualDuplicateImage.Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.FileSize == originalSize);
                                     obj.Checked = false;
                                 }
                             }
@@ -231,6 +233,7 @@ namespace VisualImageFinder
                             HideProgress();
                             SetFormActive();
                             CustomMessageBox.Show(c.Error.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                            lvImages.IsEnabled = true;
                             return;
                         }
                         HideProgress();
@@ -264,7 +267,7 @@ namespace VisualImageFinder
                     {
                         int i = 0;
                         bool IsGroupActionTaken = false;
-                        foreach (ImageInfo item in lvImages.Items)
+                        foreach (ImageInfo item in lstVisualDuplicateImage)
                         {
                             i++;
                             if (!item.IsGroup)
@@ -279,7 +282,7 @@ namespace VisualImageFinder
 
                                 if (OriginalItem != null && OriginalItem.GrpNumber != item.GrpNumber)
                                 {
-                                    ImageInfo obj = lvImages.Items.Cast<ImageInfo>().Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.FileSize == originalSize);
+                                    ImageInfo obj = lstVisualDuplicateImage.Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.FileSize == originalSize);
                                     obj.Checked = false;
                                     OriginalItem = item;
                                     originalSize = item.FileSize;
@@ -290,9 +293,9 @@ namespace VisualImageFinder
                                     OriginalItem = item;
                                 }
 
-                                if (i == lvImages.Items.Count && originalSize != long.MinValue)
+                                if (i == lstVisualDuplicateImage.Count && originalSize != long.MinValue)
                                 {
-                                    ImageInfo obj = lvImages.Items.Cast<ImageInfo>().Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.FileSize == originalSize);
+                                    ImageInfo obj = lstVisualDuplicateImage.Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.FileSize == originalSize);
                                     obj.Checked = false;
                                 }
                             }
@@ -309,6 +312,7 @@ namespace VisualImageFinder
                             HideProgress();
                             SetFormActive();
                             CustomMessageBox.Show(c.Error.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                            lvImages.IsEnabled = true;
                             return;
                         }
                         HideProgress();
@@ -342,7 +346,7 @@ namespace VisualImageFinder
                     {
                         int i = 0;
                         bool IsGroupActionTaken = false;
-                        foreach (ImageInfo item in lvImages.Items)
+                        foreach (ImageInfo item in lstVisualDuplicateImage)
                         {
                             i++;
                             if (!item.IsGroup)
@@ -357,7 +361,7 @@ namespace VisualImageFinder
 
                                 if (OriginalItem != null && OriginalItem.GrpNumber != item.GrpNumber)
                                 {
-                                    ImageInfo obj = lvImages.Items.Cast<ImageInfo>().Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.creationDate == originalDate);
+                                    ImageInfo obj = lstVisualDuplicateImage.Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.creationDate == originalDate);
                                     obj.Checked = false;
                                     OriginalItem = item;
                                     originalDate = item.creationDate;
@@ -368,9 +372,9 @@ namespace VisualImageFinder
                                     OriginalItem = item;
                                 }
 
-                                if (i == lvImages.Items.Count && originalDate != Int64.MinValue)
+                                if (i == lstVisualDuplicateImage.Count && originalDate != Int64.MinValue)
                                 {
-                                    ImageInfo obj = lvImages.Items.Cast<ImageInfo>().Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.creationDate == originalDate);
+                                    ImageInfo obj = lstVisualDuplicateImage.Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.creationDate == originalDate);
                                     obj.Checked = false;
                                 }
                             }
@@ -387,6 +391,7 @@ namespace VisualImageFinder
                             HideProgress();
                             SetFormActive();
                             CustomMessageBox.Show(c.Error.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                            lvImages.IsEnabled = true;
                             return;
                         }
                         HideProgress();
@@ -419,7 +424,7 @@ namespace VisualImageFinder
                     {
                         int i = 0;
                         bool IsGroupActionTaken = false;
-                        foreach (ImageInfo item in lvImages.Items)
+                        foreach (ImageInfo item in lstVisualDuplicateImage)
                         {
                             i++;
                             if (!item.IsGroup)
@@ -434,7 +439,7 @@ namespace VisualImageFinder
 
                                 if (OriginalItem != null && OriginalItem.GrpNumber != item.GrpNumber)
                                 {
-                                    ImageInfo obj = lvImages.Items.Cast<ImageInfo>().Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.creationDate == originalDate);
+                                    ImageInfo obj = lstVisualDuplicateImage.Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.creationDate == originalDate);
                                     obj.Checked = false;
                                     OriginalItem = item;
                                     originalDate = item.creationDate;
@@ -445,9 +450,9 @@ namespace VisualImageFinder
                                     OriginalItem = item;
                                 }
 
-                                if (i == lvImages.Items.Count && originalDate != Int64.MaxValue)
+                                if (i == lstVisualDuplicateImage.Count && originalDate != Int64.MaxValue)
                                 {
-                                    ImageInfo obj = lvImages.Items.Cast<ImageInfo>().Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.creationDate == originalDate);
+                                    ImageInfo obj = lstVisualDuplicateImage.Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.creationDate == originalDate);
                                     obj.Checked = false;
                                 }
                             }
@@ -464,6 +469,7 @@ namespace VisualImageFinder
                             HideProgress();
                             SetFormActive();
                             CustomMessageBox.Show(c.Error.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                            lvImages.IsEnabled = true;
                             return;
                         }
                         HideProgress();
@@ -496,7 +502,7 @@ namespace VisualImageFinder
                     {
                         int i = 0;
                         bool IsGroupActionTaken = false;
-                        foreach (ImageInfo item in lvImages.Items)
+                        foreach (ImageInfo item in lstVisualDuplicateImage)
                         {
                             i++;
                             if (!item.IsGroup)
@@ -511,7 +517,7 @@ namespace VisualImageFinder
 
                                 if (OriginalItem != null && OriginalItem.GrpNumber != item.GrpNumber)
                                 {
-                                    ImageInfo obj = lvImages.Items.Cast<ImageInfo>().Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.resolution == originalDate);
+                                    ImageInfo obj = lstVisualDuplicateImage.Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.resolution == originalDate);
                                     obj.Checked = false;
                                     OriginalItem = item;
                                     originalDate = item.resolution;
@@ -522,9 +528,9 @@ namespace VisualImageFinder
                                     OriginalItem = item;
                                 }
 
-                                if (i == lvImages.Items.Count && originalDate != Int64.MinValue)
+                                if (i == lstVisualDuplicateImage.Count && originalDate != Int64.MinValue)
                                 {
-                                    ImageInfo obj = lvImages.Items.Cast<ImageInfo>().Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.resolution == originalDate);
+                                    ImageInfo obj = lstVisualDuplicateImage.Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.resolution == originalDate);
                                     obj.Checked = false;
                                 }
                             }
@@ -541,6 +547,7 @@ namespace VisualImageFinder
                             HideProgress();
                             SetFormActive();
                             CustomMessageBox.Show(c.Error.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                            lvImages.IsEnabled = true;
                             return;
                         }
                         HideProgress();
@@ -574,7 +581,7 @@ namespace VisualImageFinder
                     {
                         int i = 0;
                         bool IsGroupActionTaken = false;
-                        foreach (ImageInfo item in lvImages.Items)
+                        foreach (ImageInfo item in lstVisualDuplicateImage)
                         {
                             i++;
                             if (!item.IsGroup)
@@ -589,7 +596,7 @@ namespace VisualImageFinder
 
                                 if (OriginalItem != null && OriginalItem.GrpNumber != item.GrpNumber)
                                 {
-                                    ImageInfo obj = lvImages.Items.Cast<ImageInfo>().Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.resolution == originalDate);
+                                    ImageInfo obj = lstVisualDuplicateImage.Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.resolution == originalDate);
                                     obj.Checked = false;
                                     OriginalItem = item;
                                     originalDate = item.resolution;
@@ -600,9 +607,9 @@ namespace VisualImageFinder
                                     OriginalItem = item;
                                 }
 
-                                if (i == lvImages.Items.Count && originalDate != Int64.MaxValue)
+                                if (i == lstVisualDuplicateImage.Count && originalDate != Int64.MaxValue)
                                 {
-                                    ImageInfo obj = lvImages.Items.Cast<ImageInfo>().Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.resolution == originalDate);
+                                    ImageInfo obj = lstVisualDuplicateImage.Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.resolution == originalDate);
                                     obj.Checked = false;
                                 }
                             }
@@ -619,6 +626,7 @@ namespace VisualImageFinder
                             HideProgress();
                             SetFormActive();
                             CustomMessageBox.Show(c.Error.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                            lvImages.IsEnabled = true;
                             return;
                         }
                         HideProgress();
@@ -653,7 +661,7 @@ namespace VisualImageFinder
                     {
                         int i = 0;
                         bool IsGroupActionTaken = false;
-                        foreach (ImageInfo item in lvImages.Items)
+                        foreach (ImageInfo item in lstVisualDuplicateImage)
                         {
                             i++;
                             if (!item.IsGroup)
@@ -668,7 +676,7 @@ namespace VisualImageFinder
 
                                 if (OriginalItem != null && OriginalItem.GrpNumber != item.GrpNumber)
                                 {
-                                    ImageInfo obj = lvImages.Items.Cast<ImageInfo>().Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.creationDate == originalDate);
+                                    ImageInfo obj = lstVisualDuplicateImage.Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.creationDate == originalDate);
                                     obj.Checked = false;
                                     OriginalItem = item;
                                     originalDate = item.creationDate;
@@ -679,9 +687,9 @@ namespace VisualImageFinder
                                     OriginalItem = item;
                                 }
 
-                                if (i == lvImages.Items.Count && originalDate != Int64.MinValue)
+                                if (i == lstVisualDuplicateImage.Count && originalDate != Int64.MinValue)
                                 {
-                                    ImageInfo obj = lvImages.Items.Cast<ImageInfo>().Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.creationDate == originalDate);
+                                    ImageInfo obj = lstVisualDuplicateImage.Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.creationDate == originalDate);
                                     obj.Checked = false;
                                 }
                             }
@@ -697,6 +705,7 @@ namespace VisualImageFinder
                         {
                             HideProgress();
                             CustomMessageBox.Show(c.Error.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                            lvImages.IsEnabled = true;
                             return;
                         }
                         HideProgress();

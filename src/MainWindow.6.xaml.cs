@@ -38,7 +38,7 @@ namespace VisualImageFinder
                     {
                         int i = 0;
                         bool actionDone = false;
-                        foreach (ImageInfo info in lvImages.Items)
+                        foreach (ImageInfo info in lstVisualDuplicateImage)
                         {
                             i++;
                             if (info.IsGroup)
@@ -56,7 +56,7 @@ namespace VisualImageFinder
                                 }
                                 if (OriginalItem != null && OriginalItem.GrpNumber != info.GrpNumber)
                                 {
-                                    (from j in lvImages.Items.Cast<ImageInfo>().Where(j => j.GrpNumber == OriginalItem.GrpNumber && !j.IsGroup) where j.creationDate == originalDate select j).FirstOrDefault().Checked = false;
+                                    (from j in lstVisualDuplicateImage.Where(j => j.GrpNumber == OriginalItem.GrpNumber && !j.IsGroup) where j.creationDate == originalDate select j).FirstOrDefault().Checked = false;
                                     OriginalItem = info;
                                     originalDate = info.creationDate;
                                 }
@@ -65,9 +65,9 @@ namespace VisualImageFinder
                                     originalDate = info.creationDate;
                                     OriginalItem = info;
                                 }
-                                if (i == lvImages.Items.Count && originalDate != Int64.MaxValue)
+                                if (i == lstVisualDuplicateImage.Count && originalDate != Int64.MaxValue)
                                 {
-                                    (from j in lvImages.Items.Cast<ImageInfo>().Where(j => j.GrpNumber == OriginalItem.GrpNumber && !j.IsGroup) where j.creationDate == originalDate select j).FirstOrDefault().Checked = false;
+                                    (from j in lstVisualDuplicateImage.Where(j => j.GrpNumber == OriginalItem.GrpNumber && !j.IsGroup) where j.creationDate == originalDate select j).FirstOrDefault().Checked = false;
                                 }
                             }
                         }
@@ -79,6 +79,7 @@ namespace VisualImageFinder
                         {
                             HideProgress();
                             CustomMessageBox.Show(c.Error.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                            lvImages.IsEnabled = true;
                             return;
 
                         }
@@ -109,7 +110,7 @@ namespace VisualImageFinder
                     workerWait.DoWork += delegate (object s, DoWorkEventArgs d)
                     {
                 
-                        foreach (ImageInfo info in lvImages.Items)
+                        foreach (ImageInfo info in lstVisualDuplicateImage)
                         {
                             info.Checked = false;
                         }
@@ -154,7 +155,7 @@ namespace VisualImageFinder
                     {
 
 
-                        foreach (ImageInfo info in lvImages.Items)
+                        foreach (ImageInfo info in lstVisualDuplicateImage)
                         {
                             info.Checked = true;
                         }
