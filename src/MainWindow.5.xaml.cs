@@ -43,7 +43,7 @@ namespace VisualImageFinder
             {
                 if (location.IsIncludeChild)
                 {
-                    isExist = folderPath.Contains(location.Path);
+                    isExist = (folderPath + "\\").StartsWith(location.Path.TrimEnd('\\') + "\\", StringComparison.Ordinal);
                 }
                 else
                 {
