@@ -798,6 +798,15 @@ namespace VisualImageFinder
                     ClearList();
                 }));
             }
+            else if (e.Error != null)
+            {
+                this.Dispatcher.BeginInvoke(new System.Action(() =>
+                {
+                    EnabledUI();
+                    pop.HidePopUp();
+                    CustomMessageBox.Show(this, e.Error.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                }));
+            }
             else if (lvImages != null)
             {
                 this.Dispatcher.BeginInvoke(new System.Action(() =>

@@ -665,6 +665,12 @@ namespace VisualImageFinder
                 return;
 
             }
+            if (e.Error != null)
+            {
+                pop.HidePopUp();
+                CustomMessageBox.Show(win, e.Error.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                return;
+            }
             pop.HidePopUp();
             CustomMessageBox.Show(win, "Photos have been restored to their original location.", "BriveTia", MessageBoxButton.OK, MessageBoxImage.Information);
         }
