@@ -701,7 +701,10 @@ namespace VisualImageFinder
 
         private void btnPathChange_Click(object sender, RoutedEventArgs e)
         {
-            destinatonPath.Text = getDestinationPath();
+            string folder = getDestinationPath();
+            if (folder == "")
+                return;
+            destinatonPath.Text = folder;
             dataBindToTree(destinatonPath.Text, dateFormat);
         }
 
