@@ -16,6 +16,7 @@ namespace VisualImageFinder.Tests
     /// <summary>
     /// The Lightroom catalog reader, the move history and the registration flag.
     /// </summary>
+    [Collection("Settings.Default")]
     public class CatalogAndHistoryTests : IDisposable
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "pe-tests-" + Guid.NewGuid().ToString("N"));

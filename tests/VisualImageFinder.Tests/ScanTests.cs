@@ -19,6 +19,7 @@ namespace VisualImageFinder.Tests
     /// <summary>
     /// The scan's file walker, file helpers and the three picture comparisons drawList relies on.
     /// </summary>
+    [Collection("Settings.Default")]
     public class ScanTests : IDisposable
     {
         private readonly string root = Path.Combine(Path.GetTempPath(), "ScanTests_" + Guid.NewGuid().ToString("N"));
