@@ -288,7 +288,7 @@ namespace VisualImageFinder
             progressEnableScreen();
             showProgress.minimum = 0;
             showProgress.maximum = items.Count;
-            showProgress.TotlalFiles = items.Count.ToString();
+            showProgress.TotalFiles = items.Count.ToString();
             pop.ShowPopUpWithContent(showProgress);
             worker.RunWorkerAsync();
         }
@@ -339,11 +339,11 @@ namespace VisualImageFinder
             }
             else if (selection == "mnuExceptHighestResolution")
             {
-                SelectAllExceptMostRecentCreated();
+                SelectAllExceptHighestResolution();
             }
             else if (selection == "mnuExceptLowestResolution")
             {
-                SelectAllExceptMostOldestCreated();
+                SelectAllExceptLowestResolution();
             }
             else if (selection == "mnuCustomSelection")
             {
@@ -357,19 +357,19 @@ namespace VisualImageFinder
 
         private void btnClearList_Click(object sender, RoutedEventArgs e)
         {
-            ClearPerview();
+            ClearPreview();
             ClearList();
         }
 
         private void ChkShowImagePriview_Click(object sender, RoutedEventArgs e)
         {
             IsPreviewChecked = ChkShowImagePriview.IsChecked == true;
-            ClearPerview();
+            ClearPreview();
         }
 
         private void lvImages_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            ClearPerview();
+            ClearPreview();
             ImageInfo item = lvImages.SelectedItem as ImageInfo;
             if (!IsPreviewChecked || item == null || item.IsGroup || !File.Exists(item.FilePath))
             {
@@ -481,11 +481,11 @@ namespace VisualImageFinder
         private void btnHistory_Click(object sender, RoutedEventArgs e)
         {
              HistoryDetail history = new HistoryDetail();
-             history.CancelActionEventHandler += new RoutedEventHandler(historyDeail_CancelActionEventHandler);
+             history.CancelActionEventHandler += new RoutedEventHandler(historyDetail_CancelActionEventHandler);
 
             pop.ShowPopUpWithContent(history);
 
-            history.RegisterActionEventHandler += new RoutedEventHandler(historyDeail_RegisterActionEventHandler);
+            history.RegisterActionEventHandler += new RoutedEventHandler(historyDetail_RegisterActionEventHandler);
         }
 
         private void btnHelp_Click(object sender, RoutedEventArgs e)
@@ -498,7 +498,7 @@ namespace VisualImageFinder
         {
             pop.HidePopUp();
         }
-        void historyDeail_RegisterActionEventHandler(object sender, RoutedEventArgs e)
+        void historyDetail_RegisterActionEventHandler(object sender, RoutedEventArgs e)
         {
             HistoryDetail history = sender as HistoryDetail;
             if (history.DestPath == "N")
@@ -600,7 +600,7 @@ namespace VisualImageFinder
                 progressEnableScreen();
                 showProgress.minimum = 0;
                 showProgress.maximum = totalFiles;
-                showProgress.TotlalFiles = totalFiles.ToString();
+                showProgress.TotalFiles = totalFiles.ToString();
             }));
 
             foreach (string pic in files)
@@ -618,8 +618,8 @@ namespace VisualImageFinder
 
                 state[3] = string.Empty;
                 RestoreWorker.ReportProgress(i, state);
-                string fileNameONly = Path.GetFileName(pic);
-                string dstPath = dest + "\\" + fileNameONly;
+                string fileNameOnly = Path.GetFileName(pic);
+                string dstPath = dest + "\\" + fileNameOnly;
 
 
 
@@ -674,7 +674,7 @@ namespace VisualImageFinder
             pop.HidePopUp();
             CustomMessageBox.Show(win, "Photos have been restored to their original location.", "BriveTia", MessageBoxButton.OK, MessageBoxImage.Information);
         }
-        void historyDeail_CancelActionEventHandler(object sender, RoutedEventArgs e)
+        void historyDetail_CancelActionEventHandler(object sender, RoutedEventArgs e)
         {
             pop.HidePopUp();
         }
@@ -708,7 +708,7 @@ namespace VisualImageFinder
                 MessageBoxResult result = CustomMessageBox.Show(win, "Warning! The scan results will disappear. Do you wish to change scan mode?", "BriveTia", MessageBoxButton.YesNo, MessageBoxImage.Question);
                 if (result == MessageBoxResult.Yes)
                 {
-                    ClearPerview();
+                    ClearPreview();
                     ClearList();
 
                 }

@@ -65,7 +65,7 @@ namespace VisualImageFinder
             {
                 this.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    EnabledUI();
+                    EnableUI();
                     pop.HidePopUp();
                 }));
             }
@@ -73,7 +73,7 @@ namespace VisualImageFinder
             {
                 this.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    EnabledUI();
+                    EnableUI();
                     pop.HidePopUp();
                     CustomMessageBox.Show(this, e.Error.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
                 }));
@@ -82,7 +82,7 @@ namespace VisualImageFinder
             {
                 this.Dispatcher.BeginInvoke(new Action(() =>
                {
-                   EnabledUI();
+                   EnableUI();
                    pop.HidePopUp();
                    CustomMessageBox.Show(this, "Your images have been organized successfully.", "PictureEcho", MessageBoxButton.OK, MessageBoxImage.Asterisk);
                }));
@@ -102,7 +102,7 @@ namespace VisualImageFinder
                   progressEnableScreen();
                   showProgress.minimum = 0;
                   showProgress.maximum = totalFiles;
-                  showProgress.TotlalFiles = totalFiles.ToString();
+                  showProgress.TotalFiles = totalFiles.ToString();
               }));
             }));
 
@@ -304,7 +304,7 @@ namespace VisualImageFinder
                 progressEnableScreen();
                 showProgress.minimum = 0;
                 showProgress.maximum = totalFiles;
-                showProgress.TotlalFiles = totalFiles.ToString();
+                showProgress.TotalFiles = totalFiles.ToString();
             }));
 
             foreach (ImageInfo file in filesAdded)
@@ -318,19 +318,19 @@ namespace VisualImageFinder
                 if (Directory.Exists(file.destPath))
                 {
                     string src = file.FilePath;
-                    string dst = GetFileNameWithColliosion(file.destPath + "\\" + file.FileName, src);
+                    string dst = GetCollisionFreeFileName(file.destPath + "\\" + file.FileName, src);
 
                     if (!File.Exists(dst))
                     {
                         if (fileOperation == FileOperation.copy)
                         {
-                            GetFileNameWithColliosion(dst, src);
+                            GetCollisionFreeFileName(dst, src);
 
                             File.Copy(src, dst);
                         }
                         else if (fileOperation == FileOperation.move)
                         {
-                            GetFileNameWithColliosion(dst, src);
+                            GetCollisionFreeFileName(dst, src);
 
                             File.Move(src, dst);
                         }
@@ -355,32 +355,32 @@ namespace VisualImageFinder
             {
                 if (number == 1)
                 {
-                    hash1 = 75;
-                    hash2 = 200;
-                    hash3 = 0.80;
+                    minHashSimilarity = 75;
+                    minMatchingBits = 200;
+                    minImageSimilarity = 0.80;
                     timeDiff = 0.30;
                 }
                 else if (number == 0)
                 {
-                    hash1 = 80;
-                    hash2 = 220;
-                    hash3 = 0.85;
+                    minHashSimilarity = 80;
+                    minMatchingBits = 220;
+                    minImageSimilarity = 0.85;
                     timeDiff = 5;
 
                 }
                 else if (number == 2)
                 {
-                    hash1 = 85;
-                    hash2 = 220;
-                    hash3 = 0.85;
+                    minHashSimilarity = 85;
+                    minMatchingBits = 220;
+                    minImageSimilarity = 0.85;
                     timeDiff = 60;
 
                 }
                 else if (number == 3)
                 {
-                    hash1 = 90;
-                    hash2 = 230;
-                    hash3 = 0.90;
+                    minHashSimilarity = 90;
+                    minMatchingBits = 230;
+                    minImageSimilarity = 0.90;
                     timeDiff = 0;
 
                 }
@@ -391,32 +391,32 @@ namespace VisualImageFinder
             {
                 if (number == 1)
                 {
-                    hash1 = 75;
-                    hash2 = 190;
-                    hash3 = 0.80;
+                    minHashSimilarity = 75;
+                    minMatchingBits = 190;
+                    minImageSimilarity = 0.80;
                     timeDiff = 0.30;
                 }
                 else if (number == 0)
                 {
-                    hash1 = 80;
-                    hash2 = 215;
-                    hash3 = 0.85;
+                    minHashSimilarity = 80;
+                    minMatchingBits = 215;
+                    minImageSimilarity = 0.85;
                     timeDiff = 5;
 
                 }
                 else if (number == 2)
                 {
-                    hash1 = 85;
-                    hash2 = 220;
-                    hash3 = 0.85;
+                    minHashSimilarity = 85;
+                    minMatchingBits = 220;
+                    minImageSimilarity = 0.85;
                     timeDiff = 60;
 
                 }
                 else if (number == 3)
                 {
-                    hash1 = 88;
-                    hash2 = 225;
-                    hash3 = 0.88;
+                    minHashSimilarity = 88;
+                    minMatchingBits = 225;
+                    minImageSimilarity = 0.88;
                     timeDiff = 0;
 
                 }
@@ -427,32 +427,32 @@ namespace VisualImageFinder
             {
                 if (number == 1)
                 {
-                    hash1 = 75;
-                    hash2 = 190;
-                    hash3 = 0.80;
+                    minHashSimilarity = 75;
+                    minMatchingBits = 190;
+                    minImageSimilarity = 0.80;
                     timeDiff = 0.30;
                 }
                 else if (number == 0)
                 {
-                    hash1 = 80;
-                    hash2 = 200;
-                    hash3 = 0.85;
+                    minHashSimilarity = 80;
+                    minMatchingBits = 200;
+                    minImageSimilarity = 0.85;
                     timeDiff = 5;
 
                 }
                 else if (number == 2)
                 {
-                    hash1 = 82;
-                    hash2 = 200;
-                    hash3 = 0.82;
+                    minHashSimilarity = 82;
+                    minMatchingBits = 200;
+                    minImageSimilarity = 0.82;
                     timeDiff = 60;
 
                 }
                 else if (number == 3)
                 {
-                    hash1 = 86;
-                    hash2 = 215;
-                    hash3 = 0.86;
+                    minHashSimilarity = 86;
+                    minMatchingBits = 215;
+                    minImageSimilarity = 0.86;
                     timeDiff = 0;
                 }
 
@@ -462,32 +462,32 @@ namespace VisualImageFinder
             {
                 if (number == 1)
                 {
-                    hash1 = 75;
-                    hash2 = 190;
-                    hash3 = 0.75;
+                    minHashSimilarity = 75;
+                    minMatchingBits = 190;
+                    minImageSimilarity = 0.75;
                     timeDiff = 0.30;
                 }
                 else if (number == 0)
                 {
-                    hash1 = 75;
-                    hash2 = 200;
-                    hash3 = 0.75;
+                    minHashSimilarity = 75;
+                    minMatchingBits = 200;
+                    minImageSimilarity = 0.75;
                     timeDiff = 5;
 
                 }
                 else if (number == 2)
                 {
-                    hash1 = 85;
-                    hash2 = 210;
-                    hash3 = 0.85;
+                    minHashSimilarity = 85;
+                    minMatchingBits = 210;
+                    minImageSimilarity = 0.85;
                     timeDiff = 60;
 
                 }
                 else if (number == 3)
                 {
-                    hash1 = 80;
-                    hash2 = 200;
-                    hash3 = 0.80;
+                    minHashSimilarity = 80;
+                    minMatchingBits = 200;
+                    minImageSimilarity = 0.80;
                     timeDiff = 0;
 
                 }
@@ -497,32 +497,32 @@ namespace VisualImageFinder
             {
                 if (number == 1)
                 {
-                    hash1 = 77;
-                    hash2 = 197;
-                    hash3 = 0.708;
+                    minHashSimilarity = 77;
+                    minMatchingBits = 197;
+                    minImageSimilarity = 0.708;
                     timeDiff = 0.30;
                 }
                 else if (number == 0)
                 {
-                    hash1 = 80;
-                    hash2 = 220;
-                    hash3 = 0.85;
+                    minHashSimilarity = 80;
+                    minMatchingBits = 220;
+                    minImageSimilarity = 0.85;
                     timeDiff = 5;
 
                 }
                 else if (number == 2)
                 {
-                    hash1 = 78;
-                    hash2 = 205;
-                    hash3 = 0.78;
+                    minHashSimilarity = 78;
+                    minMatchingBits = 205;
+                    minImageSimilarity = 0.78;
                     timeDiff = 60;
 
                 }
                 else if (number == 3)
                 {
-                    hash1 = 80;
-                    hash2 = 200;
-                    hash3 = 0.80;
+                    minHashSimilarity = 80;
+                    minMatchingBits = 200;
+                    minImageSimilarity = 0.80;
                     timeDiff = 0;
 
                 }
@@ -591,7 +591,7 @@ namespace VisualImageFinder
                 progressEnableScreen();
                 showProgress.minimum = 0;
                 showProgress.maximum = totalFiles;
-                showProgress.TotlalFiles = totalFiles.ToString();
+                showProgress.TotalFiles = totalFiles.ToString();
             }));
             int IncrRel = 0;
 
@@ -677,7 +677,7 @@ namespace VisualImageFinder
             {
                 showProgress.minimum = 0;
                 showProgress.maximum = myImagesList.Count;
-                showProgress.TotlalFiles = myImagesList.Count.ToString();
+                showProgress.TotalFiles = myImagesList.Count.ToString();
             }));
 
             int count = 0;
@@ -802,7 +802,7 @@ namespace VisualImageFinder
             {
                 this.Dispatcher.BeginInvoke(new System.Action(() =>
                 {
-                    EnabledUI();
+                    EnableUI();
                     pop.HidePopUp();
                     CustomMessageBox.Show(this, e.Error.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
                 }));
@@ -811,7 +811,7 @@ namespace VisualImageFinder
             {
                 this.Dispatcher.BeginInvoke(new System.Action(() =>
                 {
-                    EnabledUI();
+                    EnableUI();
                     btnSearch.IsEnabled = true;
                     lvImages.ItemsSource = lstVisualDuplicateImage;
                     view = (CollectionView)CollectionViewSource.GetDefaultView(lstVisualDuplicateImage);
@@ -861,7 +861,7 @@ namespace VisualImageFinder
             this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new ThreadStart(() =>
             {
                 var result = e.UserState as string[];
-                showProgress.TotlalFiles = result[2].ToString();
+                showProgress.TotalFiles = result[2].ToString();
                 showProgress.lblPleasewait1.Visibility = Visibility.Collapsed;
                 showProgress.Message1 = result[0].ToString();
                 showProgress.Message = e.ProgressPercentage.ToString();
@@ -879,7 +879,7 @@ namespace VisualImageFinder
                 files = files.Where((file, index) => index == 0 || file.FullName != files[0].FullName).ToList();
             }
             LightRoomWorker = FileLoadingWorker;
-            getImageDatail(files.Select((file, index) => new lightRoomItems { file_id = index, file_path = file.FullName }).ToList());
+            getImageDetail(files.Select((file, index) => new lightRoomItems { file_id = index, file_path = file.FullName }).ToList());
             if (FileLoadingWorker.CancellationPending)
             {
                 e.Cancel = true;
@@ -893,7 +893,7 @@ namespace VisualImageFinder
             ExactMatchBackgroundLoader_RunWorkerCompleted(sender, e);
         }
 
-        private string GetFileNameWithColliosion(string dst, string src)
+        private string GetCollisionFreeFileName(string dst, string src)
         {
             string folder = System.IO.Path.GetDirectoryName(dst);
             string name = System.IO.Path.GetFileNameWithoutExtension(src);
@@ -906,7 +906,7 @@ namespace VisualImageFinder
             return free;
         }
 
-        ObservableCollection<ImageInfo> getImageDatail(List<lightRoomItems> items)
+        ObservableCollection<ImageInfo> getImageDetail(List<lightRoomItems> items)
         {
             int counter = 0;
             int totalFiles = items.Count();

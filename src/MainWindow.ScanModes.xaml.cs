@@ -84,7 +84,7 @@ namespace VisualImageFinder
                         }
                         if (btnIncludeFile != null)
                         {
-                            ClearPerview();
+                            ClearPreview();
                             btnIncludeFile.Visibility = System.Windows.Visibility.Collapsed;
                         }
                         ShowHidePanels();
@@ -117,7 +117,7 @@ namespace VisualImageFinder
 
                     if (btnIncludeFile != null)
                     {
-                        ClearPerview();
+                        ClearPreview();
                         btnIncludeFile.Visibility = System.Windows.Visibility.Collapsed;
                     }
                     ShowHidePanels();
@@ -156,7 +156,7 @@ namespace VisualImageFinder
 
                     if (btnIncludeFile != null)
                     {
-                        ClearPerview();
+                        ClearPreview();
                         btnIncludeFile.Visibility = System.Windows.Visibility.Collapsed;
                     }
                     ShowHidePanels();
@@ -194,7 +194,7 @@ namespace VisualImageFinder
 
                     if (btnIncludeFile != null)
                     {
-                        ClearPerview();
+                        ClearPreview();
                         btnIncludeFile.Visibility = System.Windows.Visibility.Collapsed;
                     }
                     ShowHidePanels();
@@ -230,7 +230,7 @@ namespace VisualImageFinder
 
                     if (btnIncludeFile != null)
                     {
-                        ClearPerview();
+                        ClearPreview();
                         btnIncludeFile.Visibility = System.Windows.Visibility.Collapsed;
                     }
                     ShowHidePanels();
@@ -262,7 +262,7 @@ namespace VisualImageFinder
                         }
                     }
 
-                    ClearPerview();
+                    ClearPreview();
                     ShowHidePanels();
 
 
@@ -295,7 +295,7 @@ namespace VisualImageFinder
 
                     if (btnIncludeFile != null)
                     {
-                        ClearPerview();
+                        ClearPreview();
                         btnIncludeFile.Visibility = System.Windows.Visibility.Collapsed;
                     }
 
@@ -337,7 +337,7 @@ namespace VisualImageFinder
 
                     if (btnIncludeFile != null)
                     {
-                        ClearPerview();
+                        ClearPreview();
                         btnIncludeFile.Visibility = System.Windows.Visibility.Collapsed;
                     }
 

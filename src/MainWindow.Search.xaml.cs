@@ -47,7 +47,7 @@ namespace VisualImageFinder
                         if (uriBuilder.Segments.Length == 1 || uriBuilder.PathAndQuery.Equals("/"))
                         {
                             CustomMessageBox.Show(this, "Please select valid UNC Path", "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
-                            EnabledUI();
+                            EnableUI();
                             return false;
                         }
                     }
@@ -96,7 +96,7 @@ namespace VisualImageFinder
             if (pm.IncludedDirectories.Count == 0)
             {
                 CustomMessageBox.Show(this, "Please add a folder/drive to scan.", "BriveTia", MessageBoxButton.OK, MessageBoxImage.Information);
-                EnabledUI();
+                EnableUI();
                 return false;
             }
 
@@ -250,7 +250,7 @@ namespace VisualImageFinder
             btnSelectAction.IsEnabled = true;
         }
 
-        private void EnabledUI()
+        private void EnableUI()
         {
             this.Dispatcher.BeginInvoke(new Action(() =>
             {
@@ -260,7 +260,7 @@ namespace VisualImageFinder
 
         private void btnSearch_Click(object sender, RoutedEventArgs e)
         {
-            ClearPerview();
+            ClearPreview();
             Rescan();
             DisableUI();
 
@@ -281,14 +281,14 @@ namespace VisualImageFinder
                     }
                     else if (scanModeOperation == ScanMode.LightRoomClassic)
                     {
-                        StarScanLightRoom();
+                        StartScanLightRoom();
                     }
                     else if (scanModeOperation == ScanMode.ScanByImage)
                     {
                         if (lstBoxAddFile.Items.Count == 0)
                         {
                             CustomMessageBox.Show(this, "Please add source file.", "BriveTia", MessageBoxButton.OK, MessageBoxImage.Information);
-                            EnabledUI();
+                            EnableUI();
                             return;
                         }
                         else
@@ -313,12 +313,12 @@ namespace VisualImageFinder
                     }
                     else if (ScanModeMain == 2)
                     {
-                        StarScanBBridge();
+                        StartScanBridge();
                     }
                 }
                 else
                 {
-                    EnabledUI();
+                    EnableUI();
                     return;
                 }
             }
@@ -330,20 +330,20 @@ namespace VisualImageFinder
                 }
                 else if (scanModeOperation == ScanMode.LightRoomClassic)
                 {
-                    StarScanLightRoom();
+                    StartScanLightRoom();
                 }
                 else if (scanModeOperation == ScanMode.ScanByImage)
                 {
                     if (lstBoxAddFile.Items.Count == 0)
                     {
                         CustomMessageBox.Show(this, "Please add source file.", "BriveTia", MessageBoxButton.OK, MessageBoxImage.Information);
-                        EnabledUI();
+                        EnableUI();
                         return;
                     }
                     else if (!File.Exists(scanByFile))
                     {
                         CustomMessageBox.Show(this, "Your source file either moved or deleted.", "BriveTia", MessageBoxButton.OK, MessageBoxImage.Information);
-                        EnabledUI();
+                        EnableUI();
                         return;
                     }
                     else
@@ -354,7 +354,7 @@ namespace VisualImageFinder
                 else if (scanModeOperation == ScanMode.CleanEmptyFolders)
                 {
                     CustomMessageBox.Show(this, "There is no direct scan method kindly click on start service button.", "BriveTia", MessageBoxButton.OK, MessageBoxImage.Information);
-                    EnabledUI();
+                    EnableUI();
                     return;
 
                 }
@@ -373,13 +373,13 @@ namespace VisualImageFinder
                 }
                 else if (ScanModeMain == 2)
                 {
-                    StarScanBBridge();
+                    StartScanBridge();
                 }
 
             }
         }
 
-        private void StarScanBBridge()
+        private void StartScanBridge()
         {
             showProgress.CancelActionEventHandler += pv_CancelActionEventHandler;
             pop.ShowPopUpWithContent(showProgress);
@@ -415,8 +415,8 @@ namespace VisualImageFinder
 
             List<string> bridgeFiles = new List<string>();
             IList favorites = RegistryHelper.GetBridgeFavKey("Favorites");
-            string searchPatter = "bridge:fs:file:///";
-            Regex regex = new Regex(searchPatter);
+            string searchPattern = "bridge:fs:file:///";
+            Regex regex = new Regex(searchPattern);
             foreach (var files in favorites)
             {
                 string path = files.ToString();
@@ -429,7 +429,7 @@ namespace VisualImageFinder
 
                 if (regex.IsMatch(path))
                 {
-                    path = path.Replace(searchPatter, "");
+                    path = path.Replace(searchPattern, "");
                     try
                     {
                         if (File.Exists(path))
@@ -489,14 +489,14 @@ namespace VisualImageFinder
                 string[] files = Directory.GetFiles(pathEI, "*", SearchOption.TopDirectoryOnly);
                 foreach (var f in files)
                 {
-                    string searchPatter = "<file uri='bridge:fs:file:///";
-                    Regex regex = new Regex(searchPatter);
+                    string searchPattern = "<file uri='bridge:fs:file:///";
+                    Regex regex = new Regex(searchPattern);
 
                     foreach (string line in File.ReadLines(f, Encoding.UTF8))
                     {
                         if (regex.IsMatch(line))
                         {
-                            string scanL = line.Replace("\t" + searchPatter, "");
+                            string scanL = line.Replace("\t" + searchPattern, "");
                             string fileN = scanL.Remove(scanL.Length - 2).Replace("%20", " ");
                             if (File.Exists(fileN))
                             {
@@ -538,7 +538,7 @@ namespace VisualImageFinder
             }
             return isClosed;
         }
-        void StarScanLightRoom()
+        void StartScanLightRoom()
         {
             if (isClosedLightRoom())
             {
@@ -608,29 +608,27 @@ namespace VisualImageFinder
                     {
                         try
                         {
-                            double sim0 = 0, sim1 = 0, sim2 = 0;
+                            double hashSimilarity = 0, matchingBits = 0, imageSimilarity = 0;
                             if (myImagesList[i].isDateTakenAvailable && myImagesList[j].isDateTakenAvailable && searchOption != 3)
                             {
-                                minDate = myImagesList[i].TakenDate;
-                                CompareableDate = myImagesList[j].TakenDate;
-                                TimeSpan difference = minDate - CompareableDate;
-                                istrue = IsBetween(difference.TotalMinutes, -timeDiff, timeDiff);
-                                if (istrue && !myImagesList[j].AlreadyInGroup)
+                                firstTakenDate = myImagesList[i].TakenDate;
+                                secondTakenDate = myImagesList[j].TakenDate;
+                                TimeSpan difference = firstTakenDate - secondTakenDate;
+                                withinTimeWindow = IsBetween(difference.TotalMinutes, -timeDiff, timeDiff);
+                                if (withinTimeWindow && !myImagesList[j].AlreadyInGroup)
                                 {
-                                    sim0 = CalculatedHash.Similarity(myImagesList[i].ImgHash, myImagesList[j].ImgHash);
-                                    if (sim0 < hash1)
+                                    hashSimilarity = CalculatedHash.Similarity(myImagesList[i].ImgHash, myImagesList[j].ImgHash);
+                                    if (hashSimilarity < minHashSimilarity)
                                     {
                                         continue;
                                     }
-                                    sim1 = myImagesList[i].imgHash1.Zip(myImagesList[j].imgHash1, (a, b) => a == b).Count(eq => eq);
-                                    if (sim1 < hash2)
+                                    matchingBits = myImagesList[i].imgHash1.Zip(myImagesList[j].imgHash1, (a, b) => a == b).Count(eq => eq);
+                                    if (matchingBits < minMatchingBits)
                                     {
                                         continue;
                                     }
-                                    ComparableImage mHash = myImagesList[i].cmimage;
-                                    ComparableImage cHash = myImagesList[j].cmimage;
-                                    sim2 = mHash.CalculateSimilarity(cHash);
-                                    if (sim2 < hash3)
+                                    imageSimilarity = myImagesList[i].cmimage.CalculateSimilarity(myImagesList[j].cmimage);
+                                    if (imageSimilarity < minImageSimilarity)
                                     {
                                         continue;
                                     }
@@ -654,9 +652,9 @@ namespace VisualImageFinder
 
                                         myImagesList[i].GrpNumber = GroupNo;
                                         myImagesList[i].AlreadyInGroup = true;
-                                        myImagesList[i].Similarity = sim2;
-                                        myImagesList[i].Similarity1 = sim1;
-                                        myImagesList[i].Similarity2 = sim0;
+                                        myImagesList[i].Similarity = imageSimilarity;
+                                        myImagesList[i].Similarity1 = matchingBits;
+                                        myImagesList[i].Similarity2 = hashSimilarity;
                                         myImagesList[i].FileSize = myImagesList[i].FileSize;
                                         myImagesList[i].creationDate = myImagesList[i].CreationDate.ToFileTime();
                                         myImagesList[i].modifiedDate = myImagesList[i].ModifiedDate.ToFileTime();
@@ -679,9 +677,9 @@ namespace VisualImageFinder
                                     duplicateImages++;
                                     myImagesList[j].GrpNumber = GroupNo;
                                     myImagesList[j].AlreadyInGroup = true;
-                                    myImagesList[j].Similarity = sim2;
-                                    myImagesList[j].Similarity1 = sim1;
-                                    myImagesList[j].Similarity2 = sim0;
+                                    myImagesList[j].Similarity = imageSimilarity;
+                                    myImagesList[j].Similarity1 = matchingBits;
+                                    myImagesList[j].Similarity2 = hashSimilarity;
                                     myImagesList[j].ActionDone = false;
                                     myImagesList[j].creationDate = myImagesList[j].CreationDate.ToFileTime();
                                     myImagesList[j].modifiedDate = myImagesList[j].ModifiedDate.ToFileTime();
@@ -709,21 +707,19 @@ namespace VisualImageFinder
                                 }
                                 else
                                 {
-                                    sim0 = CalculatedHash.Similarity(myImagesList[i].ImgHash, myImagesList[j].ImgHash);
-                                    sim1 = myImagesList[i].imgHash1.Zip(myImagesList[j].imgHash1, (a, b) => a == b).Count(eq => eq);
-                                    ComparableImage mHash = myImagesList[i].cmimage;
-                                    ComparableImage cHash = myImagesList[j].cmimage;
-                                    sim2 = mHash.CalculateSimilarity(cHash);
+                                    hashSimilarity = CalculatedHash.Similarity(myImagesList[i].ImgHash, myImagesList[j].ImgHash);
+                                    matchingBits = myImagesList[i].imgHash1.Zip(myImagesList[j].imgHash1, (a, b) => a == b).Count(eq => eq);
+                                    imageSimilarity = myImagesList[i].cmimage.CalculateSimilarity(myImagesList[j].cmimage);
 
-                                    if (sim0 < 80)
+                                    if (hashSimilarity < 80)
                                     {
                                         continue;
                                     }
-                                    if (sim1 < 210)
+                                    if (matchingBits < 210)
                                     {
                                         continue;
                                     }
-                                    if (sim2 < .80)
+                                    if (imageSimilarity < .80)
                                     {
                                         continue;
                                     }
@@ -746,9 +742,9 @@ namespace VisualImageFinder
 
                                         myImagesList[i].GrpNumber = GroupNo;
                                         myImagesList[i].AlreadyInGroup = true;
-                                        myImagesList[i].Similarity = sim2;
-                                        myImagesList[i].Similarity1 = sim1;
-                                        myImagesList[i].Similarity2 = sim0;
+                                        myImagesList[i].Similarity = imageSimilarity;
+                                        myImagesList[i].Similarity1 = matchingBits;
+                                        myImagesList[i].Similarity2 = hashSimilarity;
                                         myImagesList[i].ActionDone = false;
                                         myImagesList[i].IsGroup = false;
                                         myImagesList[i].creationDate = myImagesList[i].CreationDate.ToFileTime();
@@ -769,9 +765,9 @@ namespace VisualImageFinder
                                     duplicateImages++;
                                     myImagesList[j].GrpNumber = GroupNo;
                                     myImagesList[j].AlreadyInGroup = true;
-                                    myImagesList[j].Similarity = sim2;
-                                    myImagesList[j].Similarity1 = sim1;
-                                    myImagesList[j].Similarity2 = sim0;
+                                    myImagesList[j].Similarity = imageSimilarity;
+                                    myImagesList[j].Similarity1 = matchingBits;
+                                    myImagesList[j].Similarity2 = hashSimilarity;
                                     myImagesList[j].ActionDone = false;
                                     myImagesList[j].IsGroup = false;
                                     myImagesList[j].creationDate = myImagesList[j].CreationDate.ToFileTime();
@@ -862,7 +858,7 @@ namespace VisualImageFinder
                 }
             }
             pop.HidePopUp();
-            EnabledUI();
+            EnableUI();
         }
 
         private void Enumerator_OnProgressEvent(object sender, ScanProgressEventArgs e)
@@ -870,7 +866,7 @@ namespace VisualImageFinder
             this.Dispatcher.BeginInvoke(new Action(() =>
             {
                 showProgress.Message1 = e.CurrentPath;
-                showProgress.TotlalFiles = e.FileCount.ToString();
+                showProgress.TotalFiles = e.FileCount.ToString();
             }));
         }
 
@@ -879,7 +875,7 @@ namespace VisualImageFinder
             this.Dispatcher.BeginInvoke(new Action(() =>
             {
                 showProgress.Message1 = string.Empty;
-                showProgress.TotlalFiles = e.FileCount.ToString();
+                showProgress.TotalFiles = e.FileCount.ToString();
             }));
         }
 

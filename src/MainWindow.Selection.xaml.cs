@@ -62,7 +62,7 @@ namespace VisualImageFinder
             CustomSelector actionWizard = (CustomSelector)pnlModelContent.Children[0];
             lvImages.IsEnabled = false;
 
-            ObservableCollection<CustomSelector.FilterLocation> filteredPathList = actionWizard.LstFileteredLocations;
+            ObservableCollection<CustomSelector.FilterLocation> filteredPathList = actionWizard.LstFilteredLocations;
             bool isRetain = actionWizard.IsRetain;
 
             ImageInfo OriginalItem = null;
@@ -274,9 +274,9 @@ namespace VisualImageFinder
                             {
                                 if (!IsGroupActionTaken)
                                 {
-                                    if (!(item as ImageInfo).ActionDone)
+                                    if (!item.ActionDone)
                                     {
-                                        (item as ImageInfo).Checked = true;
+                                        item.Checked = true;
                                     }
                                 }
 
@@ -353,9 +353,9 @@ namespace VisualImageFinder
                             {
                                 if (!IsGroupActionTaken)
                                 {
-                                    if (!(item as ImageInfo).ActionDone)
+                                    if (!item.ActionDone)
                                     {
-                                        (item as ImageInfo).Checked = true;
+                                        item.Checked = true;
                                     }
                                 }
 
@@ -431,9 +431,9 @@ namespace VisualImageFinder
                             {
                                 if (!IsGroupActionTaken)
                                 {
-                                    if (!(item as ImageInfo).ActionDone)
+                                    if (!item.ActionDone)
                                     {
-                                        (item as ImageInfo).Checked = true;
+                                        item.Checked = true;
                                     }
                                 }
 
@@ -487,12 +487,12 @@ namespace VisualImageFinder
             }
         }
 
-        private void SelectAllExceptMostRecentCreated()
+        private void SelectAllExceptHighestResolution()
         {
             ShowProgress();
             lvImages.IsEnabled = false;
             ImageInfo OriginalItem = null;
-            Int64 originalDate = Int64.MinValue;
+            Int64 originalResolution = Int64.MinValue;
 
             try
             {
@@ -509,28 +509,28 @@ namespace VisualImageFinder
                             {
                                 if (!IsGroupActionTaken)
                                 {
-                                    if (!(item as ImageInfo).ActionDone)
+                                    if (!item.ActionDone)
                                     {
-                                        (item as ImageInfo).Checked = true;
+                                        item.Checked = true;
                                     }
                                 }
 
                                 if (OriginalItem != null && OriginalItem.GrpNumber != item.GrpNumber)
                                 {
-                                    ImageInfo obj = lstVisualDuplicateImage.Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.resolution == originalDate);
+                                    ImageInfo obj = lstVisualDuplicateImage.Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.resolution == originalResolution);
                                     obj.Checked = false;
                                     OriginalItem = item;
-                                    originalDate = item.resolution;
+                                    originalResolution = item.resolution;
                                 }
-                                else if (item.resolution >= originalDate)
+                                else if (item.resolution >= originalResolution)
                                 {
-                                    originalDate = item.resolution;
+                                    originalResolution = item.resolution;
                                     OriginalItem = item;
                                 }
 
-                                if (i == lstVisualDuplicateImage.Count && originalDate != Int64.MinValue)
+                                if (i == lstVisualDuplicateImage.Count && originalResolution != Int64.MinValue)
                                 {
-                                    ImageInfo obj = lstVisualDuplicateImage.Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.resolution == originalDate);
+                                    ImageInfo obj = lstVisualDuplicateImage.Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.resolution == originalResolution);
                                     obj.Checked = false;
                                 }
                             }
@@ -566,12 +566,12 @@ namespace VisualImageFinder
             }
         }
 
-        private void SelectAllExceptMostOldestCreated()
+        private void SelectAllExceptLowestResolution()
         {
             ShowProgress();
             lvImages.IsEnabled = false;
             ImageInfo OriginalItem = null;
-            Int64 originalDate = Int64.MaxValue;
+            Int64 originalResolution = Int64.MaxValue;
 
             try
             {
@@ -588,28 +588,28 @@ namespace VisualImageFinder
                             {
                                 if (!IsGroupActionTaken)
                                 {
-                                    if (!(item as ImageInfo).ActionDone)
+                                    if (!item.ActionDone)
                                     {
-                                        (item as ImageInfo).Checked = true;
+                                        item.Checked = true;
                                     }
                                 }
 
                                 if (OriginalItem != null && OriginalItem.GrpNumber != item.GrpNumber)
                                 {
-                                    ImageInfo obj = lstVisualDuplicateImage.Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.resolution == originalDate);
+                                    ImageInfo obj = lstVisualDuplicateImage.Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.resolution == originalResolution);
                                     obj.Checked = false;
                                     OriginalItem = item;
-                                    originalDate = item.resolution;
+                                    originalResolution = item.resolution;
                                 }
-                                else if (item.resolution <= originalDate)
+                                else if (item.resolution <= originalResolution)
                                 {
-                                    originalDate = item.resolution;
+                                    originalResolution = item.resolution;
                                     OriginalItem = item;
                                 }
 
-                                if (i == lstVisualDuplicateImage.Count && originalDate != Int64.MaxValue)
+                                if (i == lstVisualDuplicateImage.Count && originalResolution != Int64.MaxValue)
                                 {
-                                    ImageInfo obj = lstVisualDuplicateImage.Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.resolution == originalDate);
+                                    ImageInfo obj = lstVisualDuplicateImage.Where(j => j.GrpNumber == OriginalItem.GrpNumber && j.IsGroup == false).FirstOrDefault(j => j.resolution == originalResolution);
                                     obj.Checked = false;
                                 }
                             }
@@ -668,9 +668,9 @@ namespace VisualImageFinder
                             {
                                 if (!IsGroupActionTaken)
                                 {
-                                    if (!(item as ImageInfo).ActionDone)
+                                    if (!item.ActionDone)
                                     {
-                                        (item as ImageInfo).Checked = true;
+                                        item.Checked = true;
                                     }
                                 }
 

@@ -29,7 +29,7 @@ namespace VisualImageFinder
         private int TrialGroupConter = 0;
         private Thread thread1;
         private int scanMode;
-        private bool istrue = false;
+        private bool withinTimeWindow = false;
         private int duplicateImages = 0;
         private int searchOption = 0;
         public int ScanModeMain = 0;
@@ -49,9 +49,9 @@ namespace VisualImageFinder
         private bool handleSelection = true;
         private List<FileInfo> myFiles;
         private System.Windows.Data.CollectionView view;
-        private DateTime minDate;
-        private DateTime CompareableDate;
-        private double hash1, hash2, hash3, timeDiff;
+        private DateTime firstTakenDate;
+        private DateTime secondTakenDate;
+        private double minHashSimilarity, minMatchingBits, minImageSimilarity, timeDiff;
         public OrganizeFiles organizeFiles;
         public OrganizeBy organizeBy;
         public FileOperation fileOperation;
@@ -219,7 +219,7 @@ namespace VisualImageFinder
             {
                 return false;
             }
-            ClearPerview();
+            ClearPreview();
             ClearList();
             lstBoxAddPath.Items.Clear();
             lstBoxAddFile.Items.Clear();
@@ -242,7 +242,7 @@ namespace VisualImageFinder
             btnSelectAction.IsEnabled = false;
         }
 
-        private void ClearPerview()
+        private void ClearPreview()
         {
             imgPreview.Source = null;
         }

@@ -21,8 +21,8 @@ namespace VisualImageFinder.UserControls
         {
             InitializeComponent();
             
-            this.LstFileteredLocations = new ObservableCollection<FilterLocation>();
-            this.LbLocations.DataContext = this.LstFileteredLocations;            
+            this.LstFilteredLocations = new ObservableCollection<FilterLocation>();
+            this.LbLocations.DataContext = this.LstFilteredLocations;            
         }
 
         #endregion
@@ -48,15 +48,15 @@ namespace VisualImageFinder.UserControls
         private void BtnRemoveLocation_OnClick(object sender, RoutedEventArgs e)
         {
             var selectedIndex = this.LbLocations.SelectedIndex;
-            if (this.LstFileteredLocations.Count >= 1 && selectedIndex > -1)
+            if (this.LstFilteredLocations.Count >= 1 && selectedIndex > -1)
             {
-                this.LstFileteredLocations.RemoveAt(selectedIndex);
+                this.LstFilteredLocations.RemoveAt(selectedIndex);
             }
         }
         //event handler for retaining filer locations
         private void BtnRetain_OnClick(object sender, RoutedEventArgs e)
         {
-            if (this.LstFileteredLocations.Count == 0)
+            if (this.LstFilteredLocations.Count == 0)
             {
                 CustomMessageBox.Show("Please add some folder location to select.", "PictureEcho", MessageBoxButton.OK, MessageBoxImage.Asterisk);
                 return;
@@ -69,7 +69,7 @@ namespace VisualImageFinder.UserControls
         //event handler for leaving filer locations
         private void BtnLeave_OnClick(object sender, RoutedEventArgs e)
         {
-            if (this.LstFileteredLocations.Count == 0)
+            if (this.LstFilteredLocations.Count == 0)
             {
                 CustomMessageBox.Show("Please add some folder location to unselect.", "PictureEcho", MessageBoxButton.OK, MessageBoxImage.Asterisk);
                 return;
@@ -102,7 +102,7 @@ namespace VisualImageFinder.UserControls
                 return;
             }
 
-            this.LstFileteredLocations.Add(new FilterLocation { Path = TbPath.Text, IsIncludeChild = this.ChkIncludeChild.IsChecked.Value });
+            this.LstFilteredLocations.Add(new FilterLocation { Path = TbPath.Text, IsIncludeChild = this.ChkIncludeChild.IsChecked.Value });
             this.GrAddLocation.Visibility = Visibility.Hidden;
         }
         //event handler for cancelling overlay window
@@ -137,7 +137,7 @@ namespace VisualImageFinder.UserControls
         //to find out the selection if it is retain or discard
         public bool IsRetain = false;                
         //colection to bind locations in list box
-        public ObservableCollection<FilterLocation> LstFileteredLocations;        
+        public ObservableCollection<FilterLocation> LstFilteredLocations;        
         #endregion
 
         #region Class

@@ -39,7 +39,7 @@ namespace VisualImageFinder.UserControls
 
 
         BackgroundWorker RestoreWorker; 
-        List<HistoryDetails> getDeatail = new List<HistoryDetails>();
+        List<HistoryDetails> historyDetails = new List<HistoryDetails>();
         public string CurrentFile = "";
         ProgressView showProgress = new ProgressView();
         public PopUpManager pop;
@@ -54,10 +54,10 @@ namespace VisualImageFinder.UserControls
         public void loadListViewHistory()
         {
             HistoryManager his = new HistoryManager();
-            getDeatail = his.readXML();
-            if (getDeatail != null && getDeatail.Count > 0)
+            historyDetails = his.readXML();
+            if (historyDetails != null && historyDetails.Count > 0)
             {
-                lvHistoryDeatl.ItemsSource = getDeatail;
+                lvHistoryDeatl.ItemsSource = historyDetails;
                 CollectionViewSource.GetDefaultView(lvHistoryDeatl.ItemsSource).SortDescriptions.Add(new SortDescription("dateTime", ListSortDirection.Descending));
             }
         }
@@ -175,9 +175,9 @@ namespace VisualImageFinder.UserControls
         private void btnClearAllHistory_Click(object sender, RoutedEventArgs e)
         {
             string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "PictureEcho\\HistoryManager\\Log");
-            if (getDeatail.Count == 0 && lvHistoryDeatl.ItemsSource == null)
+            if (historyDetails.Count == 0 && lvHistoryDeatl.ItemsSource == null)
                 return;
-            foreach (HistoryDetails his in getDeatail)
+            foreach (HistoryDetails his in historyDetails)
             {
                 string HistoryFileName = Path.GetDirectoryName(his.xmlFilePath);
                 if (Directory.Exists(HistoryFileName))
@@ -187,7 +187,7 @@ namespace VisualImageFinder.UserControls
                         file.Delete();
                 }
             }
-            getDeatail.Clear();
+            historyDetails.Clear();
             lvHistoryDeatl.ItemsSource = null;
         }              
 

@@ -207,7 +207,7 @@ namespace VisualImageFinder.UserControls
             }
             return retVal;
         }
-        bool IsFolderalreadyIntable(string path)
+        bool IsFolderAlreadySelected(string path)
         {
             foreach (var item in selected)
             {
@@ -222,7 +222,7 @@ namespace VisualImageFinder.UserControls
         public bool FolderAlreadyExist(CheckedPaths currentItem)
         {
             bool retVal = true;
-            if (IsFolderalreadyIntable(currentItem.path))
+            if (IsFolderAlreadySelected(currentItem.path))
             {
                 retVal = false;
             }

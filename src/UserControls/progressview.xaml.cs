@@ -52,7 +52,7 @@ namespace VisualImageFinder.UserControls {
             }
         }
 
-        public String TotlalFiles {
+        public String TotalFiles {
             set {
                 this.lblTotalFiles.Content = value;
             }

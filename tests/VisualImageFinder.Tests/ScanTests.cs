@@ -126,7 +126,7 @@ namespace VisualImageFinder.Tests
             return path;
         }
 
-        // As getImageDatail prepares a picture: an 80-wide thumbnail, then 16x16 for ComparableImage.
+        // As getImageDetail prepares a picture: an 80-wide thumbnail, then 16x16 for ComparableImage.
         private static Tuple<ulong, List<bool>, ComparableImage> Prepare(string path)
         {
             using (Image image = Image.FromFile(path))
