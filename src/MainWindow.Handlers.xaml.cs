@@ -779,7 +779,7 @@ namespace VisualImageFinder
                 lstBoxAddPath.Items.Clear();//same in all light room operations
                 rbSimilarMatch.IsChecked = true;
 
-                if (Functions.IsLightRoomInsatalled())
+                if (Functions.IsLightRoomInstalled())
                 {
                     string target = Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures) + @"\Lightroom\Lightroom Catalog.lrcat";
                     if (File.Exists(target))
@@ -802,7 +802,7 @@ namespace VisualImageFinder
             {
                 lstBoxAddPath.Items.Clear();//same in all light room operations
                 rbSimilarMatch.IsChecked = true;
-                if (Functions.IsLightRoomInsatalled())
+                if (Functions.IsLightRoomInstalled())
                 {
                     txtAddFiles.Text = "Add Path";
                     string[] f = null;

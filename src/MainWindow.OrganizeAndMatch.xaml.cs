@@ -930,7 +930,7 @@ namespace VisualImageFinder
                     updateProgress[2] = items.Count().ToString();
                     LightRoomWorker.ReportProgress(counter, updateProgress);
 
-                    info._id = file.file_id;
+                    info.FileId = file.file_id;
                     info.FileName = fInfo.Name;
                     info.FilePath = fInfo.FullName;
                     info.FileSize = fInfo.Length;
@@ -949,14 +949,14 @@ namespace VisualImageFinder
                     {
                         using (System.Drawing.Image imgg = System.Drawing.Image.FromFile(fInfo.FullName))
                         {
-                            info.Horizontal = imgg.Height;
-                            info.Vrtical = imgg.Width;
-                            info.resolution = (long)(info.Horizontal) * (long)(info.Vrtical);
+                            info.Height = imgg.Height;
+                            info.Width = imgg.Width;
+                            info.resolution = (long)(info.Height) * (long)(info.Width);
                             System.Drawing.Image imgtr = imgg.GetThumbnailImage(80, 60 * imgg.Height / imgg.Width, null, IntPtr.Zero);
-                            info.ImgHash = CalculatedHash.AverageHash(imgtr);
-                            info.imgHash1 = CalculatedHash.GetHash(new Bitmap(imgtr));
+                            info.AverageHash = CalculatedHash.AverageHash(imgtr);
+                            info.BrightnessHash = CalculatedHash.GetHash(new Bitmap(imgtr));
 
-                            info.cmimage = new EyeOpen.Imaging.ComparableImage(new Bitmap(imgtr, 16, 16));
+                            info.ComparableImage = new EyeOpen.Imaging.ComparableImage(new Bitmap(imgtr, 16, 16));
                             imgtr.Dispose();
                         }
                     }
@@ -964,14 +964,14 @@ namespace VisualImageFinder
                     {
                         using (System.Drawing.Image imgg = System.Drawing.Image.FromFile(fInfo.FullName))
                         {
-                            info.Horizontal = imgg.Height;
-                            info.Vrtical = imgg.Width;
-                            info.resolution = (long)(info.Horizontal) * (long)(info.Vrtical);
+                            info.Height = imgg.Height;
+                            info.Width = imgg.Width;
+                            info.resolution = (long)(info.Height) * (long)(info.Width);
                             System.Drawing.Image imgtr = imgg.GetThumbnailImage(80, 60 * imgg.Height / imgg.Width, null, IntPtr.Zero);
-                            info.ImgHash = CalculatedHash.AverageHash(imgtr);
-                            info.imgHash1 = CalculatedHash.GetHash(new Bitmap(imgtr));
+                            info.AverageHash = CalculatedHash.AverageHash(imgtr);
+                            info.BrightnessHash = CalculatedHash.GetHash(new Bitmap(imgtr));
 
-                            info.cmimage = new EyeOpen.Imaging.ComparableImage(new Bitmap(imgtr, 16, 16));
+                            info.ComparableImage = new EyeOpen.Imaging.ComparableImage(new Bitmap(imgtr, 16, 16));
                             imgtr.Dispose();
                         }
                     }

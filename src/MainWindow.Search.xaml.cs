@@ -462,7 +462,7 @@ namespace VisualImageFinder
 
 
             pm.FileSearchPattern = "*.*";
-            pm.SearchDefindFileTypes = true;
+            pm.SearchDefinedFileTypes = true;
             pm.IgnoreRecycleBinFile = true;
             pm.IgnoreHiddenFile = true;
             pm.IgnoreSystemFile = true;
@@ -513,7 +513,7 @@ namespace VisualImageFinder
         bool isClosedLightRoom()
         {
             bool isClosed = false;
-            HashSet<string> runningProcesses = ProcessHelper.GetAllRunningProcessFilePaths();
+            HashSet<string> runningProcesses = ProcessHelper.GetAllRunningProcessFileNames();
             string closeLRProcessMessage = string.Empty;
             if (runningProcesses.Contains("Adobe Lightroom CEF Helper.exe") || runningProcesses.Contains("Lightroom.exe"))
             {
@@ -617,17 +617,17 @@ namespace VisualImageFinder
                                 withinTimeWindow = IsBetween(difference.TotalMinutes, -timeDiff, timeDiff);
                                 if (withinTimeWindow && !myImagesList[j].AlreadyInGroup)
                                 {
-                                    hashSimilarity = CalculatedHash.Similarity(myImagesList[i].ImgHash, myImagesList[j].ImgHash);
+                                    hashSimilarity = CalculatedHash.Similarity(myImagesList[i].AverageHash, myImagesList[j].AverageHash);
                                     if (hashSimilarity < minHashSimilarity)
                                     {
                                         continue;
                                     }
-                                    matchingBits = myImagesList[i].imgHash1.Zip(myImagesList[j].imgHash1, (a, b) => a == b).Count(eq => eq);
+                                    matchingBits = myImagesList[i].BrightnessHash.Zip(myImagesList[j].BrightnessHash, (a, b) => a == b).Count(eq => eq);
                                     if (matchingBits < minMatchingBits)
                                     {
                                         continue;
                                     }
-                                    imageSimilarity = myImagesList[i].cmimage.CalculateSimilarity(myImagesList[j].cmimage);
+                                    imageSimilarity = myImagesList[i].ComparableImage.CalculateSimilarity(myImagesList[j].ComparableImage);
                                     if (imageSimilarity < minImageSimilarity)
                                     {
                                         continue;
@@ -653,8 +653,8 @@ namespace VisualImageFinder
                                         myImagesList[i].GrpNumber = GroupNo;
                                         myImagesList[i].AlreadyInGroup = true;
                                         myImagesList[i].Similarity = imageSimilarity;
-                                        myImagesList[i].Similarity1 = matchingBits;
-                                        myImagesList[i].Similarity2 = hashSimilarity;
+                                        myImagesList[i].MatchingBits = matchingBits;
+                                        myImagesList[i].HashSimilarity = hashSimilarity;
                                         myImagesList[i].FileSize = myImagesList[i].FileSize;
                                         myImagesList[i].creationDate = myImagesList[i].CreationDate.ToFileTime();
                                         myImagesList[i].modifiedDate = myImagesList[i].ModifiedDate.ToFileTime();
@@ -678,8 +678,8 @@ namespace VisualImageFinder
                                     myImagesList[j].GrpNumber = GroupNo;
                                     myImagesList[j].AlreadyInGroup = true;
                                     myImagesList[j].Similarity = imageSimilarity;
-                                    myImagesList[j].Similarity1 = matchingBits;
-                                    myImagesList[j].Similarity2 = hashSimilarity;
+                                    myImagesList[j].MatchingBits = matchingBits;
+                                    myImagesList[j].HashSimilarity = hashSimilarity;
                                     myImagesList[j].ActionDone = false;
                                     myImagesList[j].creationDate = myImagesList[j].CreationDate.ToFileTime();
                                     myImagesList[j].modifiedDate = myImagesList[j].ModifiedDate.ToFileTime();
@@ -707,9 +707,9 @@ namespace VisualImageFinder
                                 }
                                 else
                                 {
-                                    hashSimilarity = CalculatedHash.Similarity(myImagesList[i].ImgHash, myImagesList[j].ImgHash);
-                                    matchingBits = myImagesList[i].imgHash1.Zip(myImagesList[j].imgHash1, (a, b) => a == b).Count(eq => eq);
-                                    imageSimilarity = myImagesList[i].cmimage.CalculateSimilarity(myImagesList[j].cmimage);
+                                    hashSimilarity = CalculatedHash.Similarity(myImagesList[i].AverageHash, myImagesList[j].AverageHash);
+                                    matchingBits = myImagesList[i].BrightnessHash.Zip(myImagesList[j].BrightnessHash, (a, b) => a == b).Count(eq => eq);
+                                    imageSimilarity = myImagesList[i].ComparableImage.CalculateSimilarity(myImagesList[j].ComparableImage);
 
                                     if (hashSimilarity < 80)
                                     {
@@ -743,8 +743,8 @@ namespace VisualImageFinder
                                         myImagesList[i].GrpNumber = GroupNo;
                                         myImagesList[i].AlreadyInGroup = true;
                                         myImagesList[i].Similarity = imageSimilarity;
-                                        myImagesList[i].Similarity1 = matchingBits;
-                                        myImagesList[i].Similarity2 = hashSimilarity;
+                                        myImagesList[i].MatchingBits = matchingBits;
+                                        myImagesList[i].HashSimilarity = hashSimilarity;
                                         myImagesList[i].ActionDone = false;
                                         myImagesList[i].IsGroup = false;
                                         myImagesList[i].creationDate = myImagesList[i].CreationDate.ToFileTime();
@@ -766,8 +766,8 @@ namespace VisualImageFinder
                                     myImagesList[j].GrpNumber = GroupNo;
                                     myImagesList[j].AlreadyInGroup = true;
                                     myImagesList[j].Similarity = imageSimilarity;
-                                    myImagesList[j].Similarity1 = matchingBits;
-                                    myImagesList[j].Similarity2 = hashSimilarity;
+                                    myImagesList[j].MatchingBits = matchingBits;
+                                    myImagesList[j].HashSimilarity = hashSimilarity;
                                     myImagesList[j].ActionDone = false;
                                     myImagesList[j].IsGroup = false;
                                     myImagesList[j].creationDate = myImagesList[j].CreationDate.ToFileTime();
@@ -802,7 +802,7 @@ namespace VisualImageFinder
                 else
                 {
                     pm.FileSearchPattern = "*.*";
-                    pm.SearchDefindFileTypes = true;
+                    pm.SearchDefinedFileTypes = true;
                     pm.IgnoreRecycleBinFile = true;
                     pm.IgnoreHiddenFile = true;
                     pm.IgnoreSystemFile = true;

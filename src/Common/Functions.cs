@@ -127,7 +127,7 @@ namespace VisualImageFinder.Common
         }
 
         /// <summary>True when Adobe Lightroom (Classic or CC) is found in the registry or under Program Files.</summary>
-        public static bool IsLightRoomInsatalled()
+        public static bool IsLightRoomInstalled()
         {
             return IsLightroomInRegistry() || IsLightroomInProgramFiles();
         }

@@ -166,7 +166,7 @@ namespace CustomEnumerator
                 {
                     return false;
                 }
-                if (pm.SearchDefindFileTypes && !extensions.Contains(file.Extension.ToLowerInvariant()))
+                if (pm.SearchDefinedFileTypes && !extensions.Contains(file.Extension.ToLowerInvariant()))
                 {
                     return false;
                 }

@@ -15,7 +15,7 @@ namespace VisualImageFinder.Helper
         /// <summary>
         /// The file names ("Lightroom.exe") of the running programs; those that cannot be read are left out.
         /// </summary>
-        public static HashSet<string> GetAllRunningProcessFilePaths()
+        public static HashSet<string> GetAllRunningProcessFileNames()
         {
             HashSet<string> fileNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             foreach (Process process in Process.GetProcesses())

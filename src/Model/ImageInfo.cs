@@ -22,10 +22,10 @@ namespace VisualImageFinder.Model
         public long creationDate { get; set; }
         public long modifiedDate { get; set; }
         public long resolution { get; set; }
-        public int Horizontal { get; set; }
-        public int Vrtical { get; set; }
+        public int Height { get; set; }
+        public int Width { get; set; }
         public int GrpNumber { get; set; }
-        public long _id { get; set; }
+        public long FileId { get; set; }
         public bool Checked { get; set; }
         public bool IsGroup { get; set; }
         public bool AlreadyInGroup { get; set; }
@@ -35,10 +35,10 @@ namespace VisualImageFinder.Model
         public int IsProcessed { get; set; } = 1;
         public string MD5HashCode { get; set; }
         public double Similarity { get; set; }
-        public double Similarity1 { get; set; }
-        public double Similarity2 { get; set; }
-        public ulong ImgHash { get; set; }
-        public List<bool> imgHash1 { get; set; }
-        public ComparableImage cmimage { get; set; }
+        public double MatchingBits { get; set; }
+        public double HashSimilarity { get; set; }
+        public ulong AverageHash { get; set; }
+        public List<bool> BrightnessHash { get; set; }
+        public ComparableImage ComparableImage { get; set; }
     }
 }

@@ -63,7 +63,7 @@ namespace VisualImageFinder.Tests
             EnumerationParameter pm = new EnumerationParameter
             {
                 FileSearchPattern = "*.*",
-                SearchDefindFileTypes = true,
+                SearchDefinedFileTypes = true,
                 IgnoreRecycleBinFile = true,
                 IgnoreHiddenFile = true,
                 IgnoreSystemFile = true,

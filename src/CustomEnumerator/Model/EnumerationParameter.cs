@@ -11,7 +11,7 @@ namespace CustomEnumerator.Model
         public List<string> ExcludedDirectories { get; set; } = new List<string>();
         public List<string> IncludedExtensions { get; set; } = new List<string>();
         public string FileSearchPattern { get; set; } = "*";
-        public bool SearchDefindFileTypes { get; set; }
+        public bool SearchDefinedFileTypes { get; set; }
         public bool IgnoreRecycleBinFile { get; set; }
         public bool IgnoreHiddenFile { get; set; }
         public bool IgnoreSystemFile { get; set; }
