@@ -719,9 +719,9 @@ namespace VisualImageFinder
                 }
             }
 
-            if (boolClicked == false)
+            if (handlingScanModeClick == false)
             {
-                boolClicked = true;
+                handlingScanModeClick = true;
 
            
 
@@ -761,7 +761,7 @@ namespace VisualImageFinder
                         setUI();
                     }
                 }
-                boolClicked = false;
+                handlingScanModeClick = false;
             }
         }
         public void setUI()
@@ -877,7 +877,7 @@ namespace VisualImageFinder
 
                     organizeAs = OrganizeAs.YM;
 
-                    dataBindToTree1(destinatonPath.Text, dateFormat);
+                    dataBindToTreeYM(destinatonPath.Text, dateFormat);
 
                 }
 
@@ -886,7 +886,7 @@ namespace VisualImageFinder
 
                     organizeAs = OrganizeAs.Y;
 
-                    dataBindToTree2(destinatonPath.Text, dateFormat);
+                    dataBindToTreeY(destinatonPath.Text, dateFormat);
 
                 }
 

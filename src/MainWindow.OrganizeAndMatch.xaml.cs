@@ -55,8 +55,7 @@ namespace VisualImageFinder
 
         private void OrganizerWorker_DoWork(object sender, DoWorkEventArgs e)
         {
-            List<FileInfo> fInfoAllFIle = e.Argument as List<FileInfo>;
-            getDateTaken(fInfoAllFIle);
+            getDateTaken(e.Argument as List<FileInfo>);
         }
 
         private void OrganizerWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -292,10 +291,10 @@ namespace VisualImageFinder
                 counter++;
             }
 
-            action();
+            CopyOrMoveFiles();
         }
 
-        private void action()
+        private void CopyOrMoveFiles()
         {
             int counter = 1;
             int totalFiles = filesAdded.Count;
@@ -531,7 +530,7 @@ namespace VisualImageFinder
 
         private void ReadImageData()
         {
-            if (matchCase == 0)
+            if (matchType == 0)
             {
                 scanMode = 0;
                 ExactMatchBackgroundLoader = new BackgroundWorker();

@@ -600,7 +600,7 @@ namespace VisualImageFinder
             return mYear;
         }
 
-        private void dataBindToTree1(string path, DateFormat dateFormat)
+        private void dataBindToTreeYM(string path, DateFormat dateFormat)
         {
 
             treeViewData.Items.Clear();
@@ -655,7 +655,7 @@ namespace VisualImageFinder
 
         }
 
-        private void dataBindToTree2(string path, DateFormat dateFormat)
+        private void dataBindToTreeY(string path, DateFormat dateFormat)
         {
 
             treeViewData.Items.Clear();
@@ -877,7 +877,7 @@ namespace VisualImageFinder
                 System.Windows.Forms.OpenFileDialog dialog = new System.Windows.Forms.OpenFileDialog();
                 dialog.Multiselect = false;
 
-                if (matchCase == 0)
+                if (matchType == 0)
                 {
                     dialog.Filter =
                     "Image Files|*.jpg;*.jpeg;*.png;*.gif;*.bmp;*.tif;*.tiff;*.pict;*.ase;*.art;*.blp;*.cd5;*.cit;*.cpt;*.cr2;*.dds;*.dib;*.egt;*.exif;*.gpl;*.grf;*.ico;*.jng;*.jp2;*.jps;*.lbm;*.mng;*.msp;*.pbm;*.pc1;*.pc2;*.pc3;*.pcf;*.pdn;*.pgm;*.pl1;*.pl2;*.pl3;*.pnm;*.pns;*.ppm;*.tiff;*.xpm;*.wdp;*.ras;*.tga;*.psd;*.nef;*.crw;*.cr2;*.nef;*.raw;*.pef;*.raf;*.x3f;*.bay;*.orf;*.srf;*.mrw;*.dcr;*.sr2;*.dng;*.erf;*.mef;*.arw;*.fax;*.g3n;*.g3f;*.jpc;*.j2c;*.targa;*.vda;*.icb;*.vst;*.pix;*.pcx;*.rle;*.wmf;*.emf;*.cur;*.wbmp;*.pxm;*.ppm;*.dcm;*.hdp;*.wdp;*.jxr";
@@ -906,11 +906,11 @@ namespace VisualImageFinder
             {
                 if ((string)rbtn.Content == "  Exact Match")
                 {
-                    matchCase = 0;
+                    matchType = 0;
                 }
                 else
                 {
-                    matchCase = 1;
+                    matchType = 1;
                 }
             }
 

@@ -109,7 +109,7 @@ namespace VisualImageFinder
                 }
             }
 
-            if (matchCase == 0)
+            if (matchType == 0)
             {
                 foreach (string extAll in AppSettings.Settings.Default.extAll.ToLower().Split(Convert.ToChar(";")))
                 {
@@ -194,7 +194,7 @@ namespace VisualImageFinder
             showProgress.lblPleasewait1.Visibility = Visibility.Hidden;
         }
 
-        private void Rescan()
+        private void ResetProgressView()
         {
             showProgress.btnProgressClose.Visibility = Visibility.Hidden;
             showProgress.lblPleaseWait.Visibility = Visibility.Visible;
@@ -210,15 +210,15 @@ namespace VisualImageFinder
 
         private void ProcessStart()
         {
-            if (matchCase == 0)
+            if (matchType == 0)
             {
                 if (ApplySettings())
                 {
                     showProgress.CancelActionEventHandler += pv_CancelActionEventHandler;
                     pop.ShowPopUpWithContent(showProgress);
                     Application.Current.Dispatcher.Invoke(DispatcherPriority.Background, new ThreadStart(() => { }));
-                    thread1 = new Thread(startScan);
-                    thread1.Start();
+                    scanThread = new Thread(startScan);
+                    scanThread.Start();
 
                 }
             }
@@ -229,8 +229,8 @@ namespace VisualImageFinder
                     showProgress.CancelActionEventHandler += pv_CancelActionEventHandler;
                     pop.ShowPopUpWithContent(showProgress);
                     Application.Current.Dispatcher.Invoke(DispatcherPriority.Background, new ThreadStart(() => { }));
-                    thread1 = new Thread(startScan);
-                    thread1.Start();
+                    scanThread = new Thread(startScan);
+                    scanThread.Start();
                 }
             }
         }
@@ -261,7 +261,7 @@ namespace VisualImageFinder
         private void btnSearch_Click(object sender, RoutedEventArgs e)
         {
             ClearPreview();
-            Rescan();
+            ResetProgressView();
             DisableUI();
 
             if (myImagesList.Count > 0)
@@ -384,8 +384,8 @@ namespace VisualImageFinder
             showProgress.CancelActionEventHandler += pv_CancelActionEventHandler;
             pop.ShowPopUpWithContent(showProgress);
             Application.Current.Dispatcher.Invoke(DispatcherPriority.Background, new ThreadStart(() => { }));
-            thread1 = new Thread(CollectBridgeFiles);
-            thread1.Start();
+            scanThread = new Thread(CollectBridgeFiles);
+            scanThread.Start();
         }
 
         private void CollectBridgeFiles()
@@ -448,7 +448,7 @@ namespace VisualImageFinder
 
             }
 
-            if (matchCase == 0)
+            if (matchType == 0)
             {
                 foreach (string extAll in AppSettings.Settings.Default.extAll.ToLower().Split(Convert.ToChar(";")))
                 {
@@ -545,8 +545,8 @@ namespace VisualImageFinder
                 showProgress.CancelActionEventHandler += pv_CancelActionEventHandler;
                 pop.ShowPopUpWithContent(showProgress);
                 Application.Current.Dispatcher.Invoke(DispatcherPriority.Background, new ThreadStart(() => { }));
-                thread1 = new Thread(GetFilesFromLightRoom);
-                thread1.Start();
+                scanThread = new Thread(GetFilesFromLightRoom);
+                scanThread.Start();
             }
             else
             {

@@ -22,12 +22,12 @@ namespace VisualImageFinder
         private VisualImageFinder.UserControls.Loading loading;
         private VisualImageFinder.UserControls.ProgressView showProgress = new VisualImageFinder.UserControls.ProgressView();
         private EnumerationParameter pm = new EnumerationParameter();
-        private int matchCase;
+        private int matchType;
         private int GroupNo = 0;
         private string scanByFile;
         private FileInfo scanByImage;
         private int TrialGroupConter = 0;
-        private Thread thread1;
+        private Thread scanThread;
         private int scanMode;
         private bool withinTimeWindow = false;
         private int duplicateImages = 0;
@@ -59,12 +59,12 @@ namespace VisualImageFinder
         public DateFormat dateFormat;
         public string dest;
         object dummyNode = null;
-        int p;
+        int wideLayout;
         long wastedSpace = 0;
         private System.ComponentModel.BackgroundWorker MoveToFolderWorker;
         private System.ComponentModel.BackgroundWorker MoveToBinWorker;
         private System.ComponentModel.BackgroundWorker PermanentDeleteLoader;
-        private bool boolClicked;
+        private bool handlingScanModeClick;
         System.Threading.SemaphoreSlim _lockMoveButton= new SemaphoreSlim(1);
 
         [DllImport("shell32.dll", EntryPoint = "SHGetKnownFolderPath")]
@@ -191,12 +191,12 @@ namespace VisualImageFinder
         private void Window_StateChanged(object sender, EventArgs e)
         {
 
-            if (p == 1)
+            if (wideLayout == 1)
             {
                 bb.Width = 400;
                 lstBoxAddPath.Width = 400;
                 lstBoxAddFile.Width = 400;
-                p = 0;
+                wideLayout = 0;
                 txtGroupInProgress.Visibility = System.Windows.Visibility.Collapsed;
             }
             else
@@ -204,7 +204,7 @@ namespace VisualImageFinder
                 bb.Width = 700;
                 lstBoxAddPath.Width = 700;
                 lstBoxAddFile.Width = 700;
-                p = 1;
+                wideLayout = 1;
                 txtGroupInProgress.Visibility = System.Windows.Visibility.Visible;
             }
         }
