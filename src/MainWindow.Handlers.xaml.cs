@@ -416,7 +416,7 @@ namespace VisualImageFinder
             folderDialogue.CancelActionEventHandler += (s, a) => pop.HidePopUp();
             folderDialogue.RegisterActionEventHandler += (s, a) =>
             {
-                foreach (string folder in folderDialogue.selectedFolderNames)
+                foreach (string folder in folderDialogue.selectedFolderPaths)
                 {
                     setPath(folder);
                 }
@@ -557,7 +557,7 @@ namespace VisualImageFinder
                 string[] state = (string[])e.UserState;
 
                 showProgress.lblPleasewait1.Visibility = Visibility.Collapsed;
-                showProgress.Message1 = state[0].ToString();
+                showProgress.Message1 = state[0];
                 showProgress.Message = e.ProgressPercentage.ToString();
                 showProgress.progressBar1.Value = (double)e.ProgressPercentage;
                 showProgress.btnProgressClose.Visibility = System.Windows.Visibility.Visible;

@@ -45,7 +45,7 @@ namespace VisualImageFinder
             {
                 var result = e.UserState as string[];
                 showProgress.lblPleasewait1.Visibility = Visibility.Collapsed;
-                showProgress.Message1 = result[0].ToString();
+                showProgress.Message1 = result[0];
                 showProgress.Message = e.ProgressPercentage.ToString();
                 showProgress.progressBar1.Value = e.ProgressPercentage;
                 showProgress.btnProgressClose.Visibility = Visibility.Visible;
@@ -568,7 +568,7 @@ namespace VisualImageFinder
             {
                 var result = e.UserState as string[];
                 showProgress.lblPleasewait1.Visibility = Visibility.Collapsed;
-                showProgress.Message1 = result[0].ToString();
+                showProgress.Message1 = result[0];
                 showProgress.Message = e.ProgressPercentage.ToString();
                 showProgress.progressBar1.Value = e.ProgressPercentage;
                 showProgress.btnProgressClose.Visibility = Visibility.Visible;
@@ -860,9 +860,9 @@ namespace VisualImageFinder
             this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new ThreadStart(() =>
             {
                 var result = e.UserState as string[];
-                showProgress.TotalFiles = result[2].ToString();
+                showProgress.TotalFiles = result[2];
                 showProgress.lblPleasewait1.Visibility = Visibility.Collapsed;
-                showProgress.Message1 = result[0].ToString();
+                showProgress.Message1 = result[0];
                 showProgress.Message = e.ProgressPercentage.ToString();
                 showProgress.btnProgressClose.Visibility = Visibility.Visible;
                 showProgress.progressBar1.Value = e.ProgressPercentage;

@@ -82,21 +82,19 @@ namespace VisualImageFinder.UserControls
                 }
                 else
                 {
-                    HistoryDetails page = btn.DataContext as HistoryDetails;
-                    string file = page.xmlFilePath;
+                    HistoryDetails historyEntry = btn.DataContext as HistoryDetails;
+                    string file = historyEntry.xmlFilePath;
                     string desiredXMLPath = Path.GetFileNameWithoutExtension(file) + ".txt";
                     string newPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "PictureEcho\\HistoryManager\\Log") + "\\" + desiredXMLPath;
                     CurrentFile = file;
                     if (File.Exists(file))
                     {
-                        if (restoreExist(file) != true)
+                        if (IsAlreadyRestored(file) != true)
                         {
-                            //GetBackupPahth
-                            List<string> pathsCollection = XDocument.Load(file).Descendants("BacupPath").Select(x => (string)x).ToList();
+                            //Get the backup paths
+                            paths = XDocument.Load(file).Descendants("BacupPath").Select(x => (string)x).ToList();
 
-                            DestPath = page.dest; 
-                            paths = new List<string>();
-                            paths = pathsCollection;
+                            DestPath = historyEntry.dest; 
                             RoutedEventArgs registerRouteEventArgs = new RoutedEventArgs(RegisterActionEvent);
                             RaiseEvent(registerRouteEventArgs);                            
                             
@@ -116,7 +114,7 @@ namespace VisualImageFinder.UserControls
        
         }
 
-        public bool restoreExist(string file)
+        public bool IsAlreadyRestored(string file)
         {
             bool IsExist = false; 
             XmlDocument xdoc = new XmlDocument();
@@ -179,10 +177,10 @@ namespace VisualImageFinder.UserControls
                 return;
             foreach (HistoryDetails his in historyDetails)
             {
-                string HistoryFileName = Path.GetDirectoryName(his.xmlFilePath);
-                if (Directory.Exists(HistoryFileName))
+                string historyFolder = Path.GetDirectoryName(his.xmlFilePath);
+                if (Directory.Exists(historyFolder))
                 {
-                    DirectoryInfo di = new DirectoryInfo(HistoryFileName);
+                    DirectoryInfo di = new DirectoryInfo(historyFolder);
                     foreach (FileInfo file in di.GetFiles())
                         file.Delete();
                 }

@@ -22,7 +22,7 @@ namespace VisualImageFinder.UserControls
     {
 
         #region Public Properties
-        public List<string> selectedFolderNames{ get; set; }
+        public List<string> selectedFolderPaths{ get; set; }
         public string SelectedImagePath { get; set; }
         #endregion
 
@@ -106,7 +106,7 @@ namespace VisualImageFinder.UserControls
                 return;
             }
 
-            if (FolderAlreadyExist(apath))
+            if (IsFolderNotSelected(apath))
             {
                 selected.Add(apath);
               
@@ -124,7 +124,7 @@ namespace VisualImageFinder.UserControls
             lvDataBinding.Items.Refresh();
             lvDataBinding.ItemsSource = selected;
         }
-        public bool FolderAlreadyExist(TreeViewItem tItem)
+        public bool IsFolderNotSelected(TreeViewItem tItem)
         {
             foreach (var item in selected)
             {
@@ -219,7 +219,7 @@ namespace VisualImageFinder.UserControls
             }
             return false;
         }
-        public bool FolderAlreadyExist(CheckedPaths currentItem)
+        public bool IsFolderNotSelected(CheckedPaths currentItem)
         {
             bool retVal = true;
             if (IsFolderAlreadySelected(currentItem.path))
@@ -266,8 +266,7 @@ namespace VisualImageFinder.UserControls
         /// <param name="treeViewItem"></param>
         void ChangeSelectedState(TreeViewItem treeViewItem)
         {
-            bool itemalreadyExist = FolderAlreadyExist(treeViewItem);
-            if (itemalreadyExist == false)
+            if (!IsFolderNotSelected(treeViewItem))
             {
                 // Color for Selected
                 treeViewItem.Background = Brushes.Black;
@@ -279,20 +278,20 @@ namespace VisualImageFinder.UserControls
             Deselect(treeViewItem);
 
         }
-        public List<string> slectedFolderPaths()
+        public List<string> CollectSelectedFolderPaths()
         {
-            selectedFolderNames = new List<string>();
+            selectedFolderPaths = new List<string>();
             foreach (var item in selected)
             {
-                selectedFolderNames.Add(item.path);
+                selectedFolderPaths.Add(item.path);
             }
-            return selectedFolderNames;
+            return selectedFolderPaths;
         }
         void btnSelectFolder_Click(object sender, RoutedEventArgs e)
         {
             // First call the Function for populating the Selected Paths
             // Then Invoke RoutedEvent
-            slectedFolderPaths();
+            CollectSelectedFolderPaths();
             RoutedEventArgs newEventArgs = new RoutedEventArgs(RegisterActionEvent);
             RaiseEvent(newEventArgs);
         }
