@@ -559,7 +559,7 @@ namespace VisualImageFinder
                 showProgress.lblPleasewait1.Visibility = Visibility.Collapsed;
                 showProgress.Message1 = state[0];
                 showProgress.Message = e.ProgressPercentage.ToString();
-                showProgress.progressBar1.Value = (double)e.ProgressPercentage;
+                showProgress.progressBar1.Value = e.ProgressPercentage;
                 showProgress.btnProgressClose.Visibility = System.Windows.Visibility.Visible;
 
                 showProgress.lblPleasewait1.Content = "";
@@ -743,7 +743,7 @@ namespace VisualImageFinder
                 {
                     if (ScanModeMain != (int)(ScanMode.SystemScan))
                     {
-                        ScanModeMain = 0;
+                        ScanModeMain = (int)(ScanMode.SystemScan);
                         setUI();
                     }
                 }
@@ -806,7 +806,7 @@ namespace VisualImageFinder
                 {
                     txtAddFiles.Text = "Add Path";
                     string[] f = null;
-                    string Newpath = System.IO.Path.Combine(new string[]{Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData)}) + @"\Adobe\Lightroom CC\Data\";
+                    string Newpath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\Adobe\Lightroom CC\Data\";
                     f = Directory.Exists(Newpath) ? System.IO.Directory.GetDirectories(Newpath, "Originals", SearchOption.AllDirectories) : new string[0];
                     if (f.Length > 0 && Directory.Exists(f[0]))
                     {
@@ -859,7 +859,6 @@ namespace VisualImageFinder
         }
         private void cmbxOrganizeAs_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            ComboBox obj = (ComboBox)sender; 
             try
             {
                 string selection = ((ComboBoxItem)((ComboBox)sender).SelectedItem).Name;
@@ -898,7 +897,6 @@ namespace VisualImageFinder
         }
         private void cmbxDateTaken_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            ComboBox obj = (ComboBox)sender; 
             try
             {
                 string selection = ((ComboBoxItem)((ComboBox)sender).SelectedItem).Name;
@@ -932,7 +930,6 @@ namespace VisualImageFinder
 
         private void cmbxDateFormat_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            ComboBox CmBox = (ComboBox)sender; //get the selected combobox which is fired the event
             try
             {
                 string selection = ((ComboBoxItem)((ComboBox)sender).SelectedItem).Name;

@@ -266,7 +266,7 @@ namespace VisualImageFinder
                     string month = year + @"\" + item.month.ToString();
                     if (!Directory.Exists(month))
                     {
-                        if (item.month.ToString() != "0")
+                        if (item.month != 0)
                         {
                             Directory.CreateDirectory(month);
                         }
@@ -275,7 +275,7 @@ namespace VisualImageFinder
                     string day = month + @"\" + item.year.ToString() + "_" + item.month.ToString() + "_" + item.day.ToString();
                     if (!Directory.Exists(day))
                     {
-                        if (item.day.ToString() != "0")
+                        if (item.day != 0)
                         {
                             Directory.CreateDirectory(day);
                         }
@@ -596,7 +596,6 @@ namespace VisualImageFinder
 
             foreach (FileInfo fInfo in files)
             {
-                string path = fInfo.FullName;
                 if (scanModeOperation == ScanMode.ScanByImage)
                 {
                     if (IncrRel > 0)

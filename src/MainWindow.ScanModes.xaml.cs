@@ -410,8 +410,7 @@ namespace VisualImageFinder
         {
             try
             {
-                ProcessStartInfo psi = new ProcessStartInfo { FileName = "https://www.companion-app.example/" };
-                Process.Start(psi);
+                Process.Start(new ProcessStartInfo { FileName = "https://www.companion-app.example/" });
 
             }
             catch (Exception)
@@ -432,8 +431,7 @@ namespace VisualImageFinder
 
             if (File.Exists(targetDir))
             {
-                ProcessStartInfo info2 = new ProcessStartInfo(targetDir);
-                Process.Start(info2);
+                Process.Start(new ProcessStartInfo(targetDir));
 
             }
         }
@@ -447,8 +445,6 @@ namespace VisualImageFinder
         {
 
             treeViewData.Items.Clear();
-
-            DateTime currentDay = DateTime.Today;
 
             TreeViewItem driveItem = new TreeViewItem { Header = path };
             TreeViewItem dirItem = new TreeViewItem { Header = "Picture Echo" };
@@ -532,7 +528,7 @@ namespace VisualImageFinder
         {
             DateTime currentDay = DateTime.Today;
 
-            int mDay = (int)currentDay.Day;
+            int mDay = currentDay.Day;
 
             if (df == DateFormat.DMY)
             {
@@ -556,7 +552,7 @@ namespace VisualImageFinder
         {
             DateTime currentDay = DateTime.Today;
 
-            int mMonth = (int)currentDay.Month;
+            int mMonth = currentDay.Month;
 
             if (df == DateFormat.DMY)
             {
@@ -580,7 +576,7 @@ namespace VisualImageFinder
         {
             DateTime currentDay = DateTime.Today;
 
-            int mYear = (int)currentDay.Year;
+            int mYear = currentDay.Year;
 
             if (df == DateFormat.DMY)
             {
@@ -604,8 +600,6 @@ namespace VisualImageFinder
         {
 
             treeViewData.Items.Clear();
-
-            DateTime currentDay = DateTime.Today;
 
             TreeViewItem driveItem = new TreeViewItem { Header = path };
             TreeViewItem dirItem = new TreeViewItem { Header = "Picture Echo" };
@@ -659,8 +653,6 @@ namespace VisualImageFinder
         {
 
             treeViewData.Items.Clear();
-
-            DateTime currentDay = DateTime.Today;
 
             TreeViewItem driveItem = new TreeViewItem { Header = path };
             TreeViewItem dirItem = new TreeViewItem { Header = "Picture Echo" };
@@ -893,8 +885,6 @@ namespace VisualImageFinder
                 }
 
                 lstBoxAddFile.SelectedIndex = 0;
-
-                int index = lstBoxAddFile.SelectedIndex;
             }
         }
 

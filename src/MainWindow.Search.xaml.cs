@@ -111,7 +111,7 @@ namespace VisualImageFinder
 
             if (matchType == 0)
             {
-                foreach (string extAll in AppSettings.Settings.Default.extAll.ToLower().Split(Convert.ToChar(";")))
+                foreach (string extAll in AppSettings.Settings.Default.extAll.ToLower().Split(';'))
                 {
                     pm.IncludedExtensions.Add(extAll);
                 }
@@ -128,49 +128,49 @@ namespace VisualImageFinder
         {
             if (AppSettings.Settings.Default.chkJPEG)
             {
-                foreach (string strJPEG in AppSettings.Settings.Default.extJPEG.ToLower().Split(Convert.ToChar(";")))
+                foreach (string strJPEG in AppSettings.Settings.Default.extJPEG.ToLower().Split(';'))
                 {
                     pm.IncludedExtensions.Add(strJPEG);
                 }
             }
             if (AppSettings.Settings.Default.chkGIF)
             {
-                foreach (string strGIF in AppSettings.Settings.Default.extGIF.ToLower().Split(Convert.ToChar(";")))
+                foreach (string strGIF in AppSettings.Settings.Default.extGIF.ToLower().Split(';'))
                 {
                     pm.IncludedExtensions.Add(strGIF);
                 }
             }
             if (AppSettings.Settings.Default.chkPNG)
             {
-                foreach (string strPNG in AppSettings.Settings.Default.extPNG.ToLower().Split(Convert.ToChar(";")))
+                foreach (string strPNG in AppSettings.Settings.Default.extPNG.ToLower().Split(';'))
                 {
                     pm.IncludedExtensions.Add(strPNG);
                 }
             }
             if (AppSettings.Settings.Default.chkTIFF)
             {
-                foreach (string strTIFF in AppSettings.Settings.Default.extTIFF.ToLower().Split(Convert.ToChar(";")))
+                foreach (string strTIFF in AppSettings.Settings.Default.extTIFF.ToLower().Split(';'))
                 {
                     pm.IncludedExtensions.Add(strTIFF);
                 }
             }
             if (AppSettings.Settings.Default.chkMonochrome)
             {
-                foreach (string strMonochrome in AppSettings.Settings.Default.extMonochromeBitmap.ToLower().Split(Convert.ToChar(";")))
+                foreach (string strMonochrome in AppSettings.Settings.Default.extMonochromeBitmap.ToLower().Split(';'))
                 {
                     pm.IncludedExtensions.Add(strMonochrome);
                 }
             }
             if (AppSettings.Settings.Default.chkIcon)
             {
-                foreach (string strIcon in AppSettings.Settings.Default.extICO.ToLower().Split(Convert.ToChar(";")))
+                foreach (string strIcon in AppSettings.Settings.Default.extICO.ToLower().Split(';'))
                 {
                     pm.IncludedExtensions.Add(strIcon);
                 }
             }
             if (AppSettings.Settings.Default.chkOthers)
             {
-                foreach (string strOthers in AppSettings.Settings.Default.extOthers.ToLower().Split(Convert.ToChar(";")))
+                foreach (string strOthers in AppSettings.Settings.Default.extOthers.ToLower().Split(';'))
                 {
                     pm.IncludedExtensions.Add(strOthers);
                 }
@@ -423,8 +423,7 @@ namespace VisualImageFinder
 
                 if (path == "bridge:special:desktop")
                 {
-                    string dskTop = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
-                    pm.IncludedDirectories.Add(dskTop);
+                    pm.IncludedDirectories.Add(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
                 }
 
                 if (regex.IsMatch(path))
@@ -450,7 +449,7 @@ namespace VisualImageFinder
 
             if (matchType == 0)
             {
-                foreach (string extAll in AppSettings.Settings.Default.extAll.ToLower().Split(Convert.ToChar(";")))
+                foreach (string extAll in AppSettings.Settings.Default.extAll.ToLower().Split(';'))
                 {
                     pm.IncludedExtensions.Add(extAll);
                 }
@@ -474,8 +473,7 @@ namespace VisualImageFinder
 
             foreach (var files in bridgeFiles)
             {
-                FileInfo oInfo = new FileInfo(files);
-                myFiles.Add(oInfo);
+                myFiles.Add(new FileInfo(files));
             }
             readXML();
 
@@ -500,8 +498,7 @@ namespace VisualImageFinder
                             string fileN = scanL.Remove(scanL.Length - 2).Replace("%20", " ");
                             if (File.Exists(fileN))
                             {
-                                FileInfo oInfo = new FileInfo(fileN);
-                                myFiles.Add(oInfo);
+                                myFiles.Add(new FileInfo(fileN));
                             }
                         }
                     }
@@ -588,8 +585,7 @@ namespace VisualImageFinder
                 string s = getPath(item);
                 if (File.Exists(s))
                 {
-                    FileInfo oInfo = new FileInfo(s);
-                    myFiles.Add(oInfo);
+                    myFiles.Add(new FileInfo(s));
                 }
             }
             ReadImageData();
@@ -795,7 +791,7 @@ namespace VisualImageFinder
         {
             try
             {
-                if (ScanModeMain == 1)
+                if (ScanModeMain == (int)(ScanMode.LightRoomClassic))
                 {
                     GetFilesFromLightRoom();
                 }
@@ -813,8 +809,7 @@ namespace VisualImageFinder
                     myFiles = Enumerator.EnumerateFilesOnly(pm);
                     if (scanModeOperation == ScanMode.ScanByImage)
                     {
-                        FileInfo f = new FileInfo(scanByFile);
-                        myFiles.Insert(0, f);
+                        myFiles.Insert(0, new FileInfo(scanByFile));
                     }
                 }
             }

@@ -104,20 +104,19 @@ namespace VisualImageFinder
 
         private void ColorSlider_ValueChanged(object sender, System.Windows.RoutedPropertyChangedEventArgs<double> e)
         {
-            double c = (double)(this.similaritySlider.Value);
             if (this.similarityThreshold != null)
             {
-                this.similarityThreshold.Text = c.ToString() + "%";
+                this.similarityThreshold.Text = this.similaritySlider.Value.ToString() + "%";
             }
         }
         private void setPath(String folderpath)
         {
             System.Windows.Controls.ListBoxItem item = new System.Windows.Controls.ListBoxItem();
-            if (folderpath.ToString().Contains(":\""))
+            if (folderpath.Contains(":\""))
             {
                 folderpath = folderpath.Substring(0, 2) + "\\";
             }
-            if (folderpath.ToString().Contains("::"))
+            if (folderpath.Contains("::"))
             {
                 if (folderpath.Split('\\').Count() > 1)//mean its from library
                 {
@@ -153,7 +152,7 @@ namespace VisualImageFinder
                     handled = true;
                     break;
             }
-            return (IntPtr)0;
+            return IntPtr.Zero;
         }
 
         private static void WmGetMinMaxInfo(IntPtr hwnd, IntPtr lParam)
