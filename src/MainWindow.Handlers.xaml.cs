@@ -806,8 +806,8 @@ namespace VisualImageFinder
                 {
                     txtAddFiles.Text = "Add Path";
                     string[] f = null;
-                    string Newpath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\Adobe\Lightroom CC\Data\";
-                    f = Directory.Exists(Newpath) ? System.IO.Directory.GetDirectories(Newpath, "Originals", SearchOption.AllDirectories) : new string[0];
+                    string lightRoomCCDataPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\Adobe\Lightroom CC\Data\";
+                    f = Directory.Exists(lightRoomCCDataPath) ? System.IO.Directory.GetDirectories(lightRoomCCDataPath, "Originals", SearchOption.AllDirectories) : new string[0];
                     if (f.Length > 0 && Directory.Exists(f[0]))
                     {
                         ListBoxItem li = new ListBoxItem();
@@ -846,16 +846,16 @@ namespace VisualImageFinder
 
         public string getDestinationPath()
         {
-            string destinatonPath ="";
+            string destination ="";
 
             var dialog = new Microsoft.WindowsAPICodePack.Dialogs.CommonOpenFileDialog();
             dialog.IsFolderPicker = true;
             if (dialog.ShowDialog() == Microsoft.WindowsAPICodePack.Dialogs.CommonFileDialogResult.Ok)
             {
             
-                destinatonPath = dialog.FileName;
+                destination = dialog.FileName;
             }
-            return destinatonPath;
+            return destination;
         }
         private void cmbxOrganizeAs_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
@@ -1010,8 +1010,8 @@ namespace VisualImageFinder
         protected void CM_OpenFileLocation_Click(object sender, RoutedEventArgs e)
         {
             lvImages.IsEnabled = false;
-            ImageInfo selectedgroup = (ImageInfo)lvImages.SelectedItem;
-            if (selectedgroup == null)
+            ImageInfo selectedImage = (ImageInfo)lvImages.SelectedItem;
+            if (selectedImage == null)
             {
                 lvImages.IsEnabled = true;
                 return;
@@ -1026,8 +1026,8 @@ namespace VisualImageFinder
                 windir += @"\";
             }
             FileInfo fileInfo = null;
-            fileInfo = new System.IO.FileInfo(selectedgroup.FilePath);
-            if (System.IO.File.Exists(selectedgroup.FilePath))
+            fileInfo = new System.IO.FileInfo(selectedImage.FilePath);
+            if (System.IO.File.Exists(selectedImage.FilePath))
             {
                 Process prc = new Process();
 

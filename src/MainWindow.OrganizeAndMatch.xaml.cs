@@ -580,7 +580,7 @@ namespace VisualImageFinder
         {
 
             int counter = 0;
-            ImageInfo ii;
+            ImageInfo imageInfo;
 
             List<FileInfo> files = e.Argument as List<FileInfo>;
             List<ImageInfo> lstAddedImages = new List<ImageInfo>();
@@ -592,15 +592,15 @@ namespace VisualImageFinder
                 showProgress.maximum = totalFiles;
                 showProgress.TotalFiles = totalFiles.ToString();
             }));
-            int IncrRel = 0;
+            int fileIndex = 0;
 
             foreach (FileInfo fInfo in files)
             {
                 if (scanModeOperation == ScanMode.ScanByImage)
                 {
-                    if (IncrRel > 0)
+                    if (fileIndex > 0)
                     {
-                        IncrRel++;
+                        fileIndex++;
                         if (string.Compare(fInfo.FullName, files[0].ToString()) == 0)
                         {
                             continue;
@@ -608,7 +608,7 @@ namespace VisualImageFinder
                     }
                     else
                     {
-                        IncrRel++;
+                        fileIndex++;
                     }
                 }
                 if (ExactMatchBackgroundLoader.CancellationPending == true)
@@ -622,16 +622,16 @@ namespace VisualImageFinder
                 updateProgress[3] = string.Empty;
                 ExactMatchBackgroundLoader.ReportProgress(counter, updateProgress);
 
-                ii = new ImageInfo();
-                ii.FileName = fInfo.Name;
-                ii.FilePath = fInfo.FullName;
-                ii.FileSize = fInfo.Length;
-                ii.FileSize = fInfo.Length;
-                ii.extension = fInfo.Extension;
-                ii.CreationDate = fInfo.CreationTime;
-                ii.ModifiedDate = fInfo.LastAccessTime;
+                imageInfo = new ImageInfo();
+                imageInfo.FileName = fInfo.Name;
+                imageInfo.FilePath = fInfo.FullName;
+                imageInfo.FileSize = fInfo.Length;
+                imageInfo.FileSize = fInfo.Length;
+                imageInfo.extension = fInfo.Extension;
+                imageInfo.CreationDate = fInfo.CreationTime;
+                imageInfo.ModifiedDate = fInfo.LastAccessTime;
 
-                lstAddedImages.Add(ii);
+                lstAddedImages.Add(imageInfo);
                 counter++;
             }
 
@@ -720,14 +720,14 @@ namespace VisualImageFinder
                                 updateProgress[1] = processed.ToString();
                                 updateProgress[2] = myImagesList.Count().ToString();
                                 ExactMatchBackgroundLoader.ReportProgress(processed, updateProgress);
-                                ImageInfo ii1 = new ImageInfo { IsGroup = true, GrpNumber = GroupNo, FilePath = myImagesList[i].FilePath, FileSize = myImagesList[i].FileSize };
-                                ii1.FileName = string.Format("Group: {0}", ii1.GrpNumber.ToString());
+                                ImageInfo groupRow = new ImageInfo { IsGroup = true, GrpNumber = GroupNo, FilePath = myImagesList[i].FilePath, FileSize = myImagesList[i].FileSize };
+                                groupRow.FileName = string.Format("Group: {0}", groupRow.GrpNumber.ToString());
 
                                 this.Dispatcher.Invoke(new System.Action(() =>
                                 {
                                     try
                                     {
-                                        lstVisualDuplicateImage.Add(ii1);
+                                        lstVisualDuplicateImage.Add(groupRow);
                                     }
                                     catch (Exception)
                                     { }
@@ -945,32 +945,32 @@ namespace VisualImageFinder
 
                     if (fInfo.Length > 261934)
                     {
-                        using (System.Drawing.Image imgg = System.Drawing.Image.FromFile(fInfo.FullName))
+                        using (System.Drawing.Image image = System.Drawing.Image.FromFile(fInfo.FullName))
                         {
-                            info.Height = imgg.Height;
-                            info.Width = imgg.Width;
+                            info.Height = image.Height;
+                            info.Width = image.Width;
                             info.resolution = (long)(info.Height) * (long)(info.Width);
-                            System.Drawing.Image imgtr = imgg.GetThumbnailImage(80, 60 * imgg.Height / imgg.Width, null, IntPtr.Zero);
-                            info.AverageHash = CalculatedHash.AverageHash(imgtr);
-                            info.BrightnessHash = CalculatedHash.GetHash(new Bitmap(imgtr));
+                            System.Drawing.Image thumbnail = image.GetThumbnailImage(80, 60 * image.Height / image.Width, null, IntPtr.Zero);
+                            info.AverageHash = CalculatedHash.AverageHash(thumbnail);
+                            info.BrightnessHash = CalculatedHash.GetHash(new Bitmap(thumbnail));
 
-                            info.ComparableImage = new EyeOpen.Imaging.ComparableImage(new Bitmap(imgtr, 16, 16));
-                            imgtr.Dispose();
+                            info.ComparableImage = new EyeOpen.Imaging.ComparableImage(new Bitmap(thumbnail, 16, 16));
+                            thumbnail.Dispose();
                         }
                     }
                     else
                     {
-                        using (System.Drawing.Image imgg = System.Drawing.Image.FromFile(fInfo.FullName))
+                        using (System.Drawing.Image image = System.Drawing.Image.FromFile(fInfo.FullName))
                         {
-                            info.Height = imgg.Height;
-                            info.Width = imgg.Width;
+                            info.Height = image.Height;
+                            info.Width = image.Width;
                             info.resolution = (long)(info.Height) * (long)(info.Width);
-                            System.Drawing.Image imgtr = imgg.GetThumbnailImage(80, 60 * imgg.Height / imgg.Width, null, IntPtr.Zero);
-                            info.AverageHash = CalculatedHash.AverageHash(imgtr);
-                            info.BrightnessHash = CalculatedHash.GetHash(new Bitmap(imgtr));
+                            System.Drawing.Image thumbnail = image.GetThumbnailImage(80, 60 * image.Height / image.Width, null, IntPtr.Zero);
+                            info.AverageHash = CalculatedHash.AverageHash(thumbnail);
+                            info.BrightnessHash = CalculatedHash.GetHash(new Bitmap(thumbnail));
 
-                            info.ComparableImage = new EyeOpen.Imaging.ComparableImage(new Bitmap(imgtr, 16, 16));
-                            imgtr.Dispose();
+                            info.ComparableImage = new EyeOpen.Imaging.ComparableImage(new Bitmap(thumbnail, 16, 16));
+                            thumbnail.Dispose();
                         }
                     }
 

@@ -426,12 +426,12 @@ namespace VisualImageFinder
 
         private void btnRemoveEmptyFolder_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
-            string targetDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\CleanEmptyFolders.exe";
+            string cleanerPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\CleanEmptyFolders.exe";
 
 
-            if (File.Exists(targetDir))
+            if (File.Exists(cleanerPath))
             {
-                Process.Start(new ProcessStartInfo(targetDir));
+                Process.Start(new ProcessStartInfo(cleanerPath));
 
             }
         }

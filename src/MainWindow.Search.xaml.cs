@@ -39,24 +39,24 @@ namespace VisualImageFinder
             pm.IncludedExtensions.Clear();
             if (scanModeOperation == ScanMode.SearchDuplicates || scanModeOperation == ScanMode.ScanByImage || scanModeOperation == ScanMode.ImageOrganizer)
             {
-                foreach (ListBoxItem lstBox1 in lstBoxAddPath.Items)
+                foreach (ListBoxItem pathItem in lstBoxAddPath.Items)
                 {
-                    if (Functions.PathIsUNC(lstBox1.Content.ToString()))
+                    if (Functions.PathIsUNC(pathItem.Content.ToString()))
                     {
-                        Uri uriBuilder = new Uri(lstBox1.Content.ToString());
-                        if (uriBuilder.Segments.Length == 1 || uriBuilder.PathAndQuery.Equals("/"))
+                        Uri uri = new Uri(pathItem.Content.ToString());
+                        if (uri.Segments.Length == 1 || uri.PathAndQuery.Equals("/"))
                         {
                             CustomMessageBox.Show(this, "Please select valid UNC Path", "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
                             EnableUI();
                             return false;
                         }
                     }
-                    if (!Functions.ISPathParentExist(lstBoxAddPath, lstBox1.Content.ToString()))
+                    if (!Functions.ISPathParentExist(lstBoxAddPath, pathItem.Content.ToString()))
                     {
-                        if (lstBox1.Content.ToString().Contains(".library-ms"))
+                        if (pathItem.Content.ToString().Contains(".library-ms"))
                         {
                             IntPtr pszPath = IntPtr.Zero;
-                            using (XmlReader reader = XmlReader.Create(lstBox1.Content.ToString()))
+                            using (XmlReader reader = XmlReader.Create(pathItem.Content.ToString()))
                             {
                                 while (reader.ReadToFollowing("simpleLocation"))
                                 {
@@ -77,9 +77,9 @@ namespace VisualImageFinder
                         }
                         else
                         {
-                            if (Directory.Exists(lstBox1.Content.ToString()))
+                            if (Directory.Exists(pathItem.Content.ToString()))
                             {
-                                pm.IncludedDirectories.Add(lstBox1.Content.ToString());
+                                pm.IncludedDirectories.Add(pathItem.Content.ToString());
                             }
                         }
 
@@ -399,11 +399,11 @@ namespace VisualImageFinder
             IList bridgeVersions = RegistryHelper.GetBridgeInstallPath("");
             foreach (var item in bridgeVersions)
             {
-                string sy = "Bridge " + item.ToString();
-                string cp = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\Adobe\\" + sy + "\\Collections";
-                if (Directory.Exists(cp))
+                string bridgeFolder = "Bridge " + item.ToString();
+                string candidatePath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\Adobe\\" + bridgeFolder + "\\Collections";
+                if (Directory.Exists(candidatePath))
                 {
-                    collectionPath = cp;
+                    collectionPath = candidatePath;
                 }
             }
 
@@ -417,9 +417,9 @@ namespace VisualImageFinder
             IList favorites = RegistryHelper.GetBridgeFavKey("Favorites");
             string searchPattern = "bridge:fs:file:///";
             Regex regex = new Regex(searchPattern);
-            foreach (var files in favorites)
+            foreach (var favorite in favorites)
             {
-                string path = files.ToString();
+                string path = favorite.ToString();
 
                 if (path == "bridge:special:desktop")
                 {
@@ -471,9 +471,9 @@ namespace VisualImageFinder
             Enumerator.OnScanStop += Enumerator_OnScanStop;
             myFiles = Enumerator.EnumerateFilesOnly(pm);
 
-            foreach (var files in bridgeFiles)
+            foreach (var bridgeFile in bridgeFiles)
             {
-                myFiles.Add(new FileInfo(files));
+                myFiles.Add(new FileInfo(bridgeFile));
             }
             readXML();
 
@@ -481,10 +481,10 @@ namespace VisualImageFinder
 
         private void readXML()
         {
-            string pathEI = GetAdobeBridgeCollection();
-            if (Directory.Exists(pathEI))
+            string collectionPath = GetAdobeBridgeCollection();
+            if (Directory.Exists(collectionPath))
             {
-                string[] files = Directory.GetFiles(pathEI, "*", SearchOption.TopDirectoryOnly);
+                string[] files = Directory.GetFiles(collectionPath, "*", SearchOption.TopDirectoryOnly);
                 foreach (var f in files)
                 {
                     string searchPattern = "<file uri='bridge:fs:file:///";
@@ -494,11 +494,11 @@ namespace VisualImageFinder
                     {
                         if (regex.IsMatch(line))
                         {
-                            string scanL = line.Replace("\t" + searchPattern, "");
-                            string fileN = scanL.Remove(scanL.Length - 2).Replace("%20", " ");
-                            if (File.Exists(fileN))
+                            string lineWithoutPrefix = line.Replace("\t" + searchPattern, "");
+                            string filePath = lineWithoutPrefix.Remove(lineWithoutPrefix.Length - 2).Replace("%20", " ");
+                            if (File.Exists(filePath))
                             {
-                                myFiles.Add(new FileInfo(fileN));
+                                myFiles.Add(new FileInfo(filePath));
                             }
                         }
                     }
@@ -582,10 +582,10 @@ namespace VisualImageFinder
             myFiles = new List<FileInfo>();
             foreach (LightRoomFiles item in files)
             {
-                string s = getPath(item);
-                if (File.Exists(s))
+                string filePath = getPath(item);
+                if (File.Exists(filePath))
                 {
-                    myFiles.Add(new FileInfo(s));
+                    myFiles.Add(new FileInfo(filePath));
                 }
             }
             ReadImageData();
