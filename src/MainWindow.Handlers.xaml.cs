@@ -26,7 +26,7 @@ namespace VisualImageFinder
     {
         private void oldestCreated1()
         {
-            ShowProgress();
+            ShowLoading();
             lvImages.IsEnabled = false;
             ImageInfo OriginalItem = null;
             Int64 originalDate = Int64.MaxValue;
@@ -77,13 +77,13 @@ namespace VisualImageFinder
                     {
                         if (c.Error != null)
                         {
-                            HideProgress();
+                            HideLoading();
                             CustomMessageBox.Show(c.Error.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
                             lvImages.IsEnabled = true;
                             return;
 
                         }
-                        HideProgress();
+                        HideLoading();
                         lvImages.Items.Refresh();
 
                         lvImages.IsEnabled = true;
@@ -94,14 +94,14 @@ namespace VisualImageFinder
             }
             catch (Exception ex)
             {
-                HideProgress();
+                HideLoading();
                 CustomMessageBox.Show(ex.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
    
         private void UnSelectAll()
         {
-            ShowProgress();
+            ShowLoading();
             if (lvImages.Items.Count > 0)
             {
                 try
@@ -121,13 +121,13 @@ namespace VisualImageFinder
                     {
                         if (c.Error != null)
                         {
-                            HideProgress();
+                            HideLoading();
                             SetFormActive();
                             CustomMessageBox.Show(c.Error.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
                             return;
 
                         }
-                        HideProgress();
+                        HideLoading();
                         btnSelectAction.IsEnabled = false;
                         lvImages.Items.Refresh();
 
@@ -136,7 +136,7 @@ namespace VisualImageFinder
                 }
                 catch (Exception ex)
                 {
-                    HideProgress();
+                    HideLoading();
                     SetFormActive();
                     CustomMessageBox.Show(ex.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
                 }
@@ -145,7 +145,7 @@ namespace VisualImageFinder
 
         private void SelectAll()
         {
-            ShowProgress();
+            ShowLoading();
             if (lvImages.Items.Count > 0)
             {
                 try
@@ -165,13 +165,13 @@ namespace VisualImageFinder
                     {
                         if (c.Error != null)
                         {
-                            HideProgress();
+                            HideLoading();
                             SetFormActive();
                             CustomMessageBox.Show(c.Error.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
                             return;
 
                         }
-                        HideProgress();
+                        HideLoading();
                         lvImages.Items.Refresh();
 
                     };
@@ -179,7 +179,7 @@ namespace VisualImageFinder
                 }
                 catch (Exception ex)
                 {
-                    HideProgress();
+                    HideLoading();
                     SetFormActive();
                     CustomMessageBox.Show(ex.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
                 }

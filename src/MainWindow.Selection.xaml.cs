@@ -157,7 +157,7 @@ namespace VisualImageFinder
             if (this.WindowState == WindowState.Minimized)
                 this.WindowState = WindowState.Normal;
         }
-        void ShowProgress()
+        void ShowLoading()
         {
             loading = new VisualImageFinder.UserControls.Loading();
             pop.ShowPopUpWithContent(loading);
@@ -165,7 +165,7 @@ namespace VisualImageFinder
             System.Windows.Application.Current.Dispatcher.Invoke(DispatcherPriority.Background, new ThreadStart(delegate { }));
         }
 
-        void HideProgress()
+        void HideLoading()
         {
             pop.HidePopUp();
         }
@@ -174,7 +174,7 @@ namespace VisualImageFinder
 
         private void SelectAllExceptMostSmallestSize()
         {
-            ShowProgress();
+            ShowLoading();
             lvImages.IsEnabled = false;
             ImageInfo OriginalItem = null;
             long originalSize = long.MaxValue;
@@ -230,13 +230,13 @@ namespace VisualImageFinder
                         if (c.Error != null)
                         {
                             pop.HidePopUp();
-                            HideProgress();
+                            HideLoading();
                             SetFormActive();
                             CustomMessageBox.Show(c.Error.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
                             lvImages.IsEnabled = true;
                             return;
                         }
-                        HideProgress();
+                        HideLoading();
                         lvImages.Items.Refresh();
                         lvImages.IsEnabled = true;
                     };
@@ -245,7 +245,7 @@ namespace VisualImageFinder
             }
             catch (Exception ex)
             {
-                HideProgress();
+                HideLoading();
                 SetFormActive();
                 CustomMessageBox.Show(ex.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
             }
@@ -253,7 +253,7 @@ namespace VisualImageFinder
 
         private void SelectAllExceptMostLargestSize()
         {
-            ShowProgress();
+            ShowLoading();
             lvImages.IsEnabled = false;
 
             ImageInfo OriginalItem = null;
@@ -309,13 +309,13 @@ namespace VisualImageFinder
                     {
                         if (c.Error != null)
                         {
-                            HideProgress();
+                            HideLoading();
                             SetFormActive();
                             CustomMessageBox.Show(c.Error.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
                             lvImages.IsEnabled = true;
                             return;
                         }
-                        HideProgress();
+                        HideLoading();
                         lvImages.Items.Refresh();
                         lvImages.IsEnabled = true;
                     };
@@ -324,7 +324,7 @@ namespace VisualImageFinder
             }
             catch (Exception ex)
             {
-                HideProgress();
+                HideLoading();
                 SetFormActive();
                 CustomMessageBox.Show(ex.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
             }
@@ -333,7 +333,7 @@ namespace VisualImageFinder
 
         private void RecentCreated()
         {
-            ShowProgress();
+            ShowLoading();
             lvImages.IsEnabled = false;
             ImageInfo OriginalItem = null;
             Int64 originalDate = Int64.MinValue;
@@ -388,13 +388,13 @@ namespace VisualImageFinder
                     {
                         if (c.Error != null)
                         {
-                            HideProgress();
+                            HideLoading();
                             SetFormActive();
                             CustomMessageBox.Show(c.Error.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
                             lvImages.IsEnabled = true;
                             return;
                         }
-                        HideProgress();
+                        HideLoading();
                         lvImages.Items.Refresh();
                         lvImages.IsEnabled = true;
                     };
@@ -403,7 +403,7 @@ namespace VisualImageFinder
             }
             catch (Exception ex)
             {
-                HideProgress();
+                HideLoading();
                 SetFormActive();
                 CustomMessageBox.Show(ex.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
             }
@@ -411,7 +411,7 @@ namespace VisualImageFinder
 
         private void oldestCreated()
         {
-            ShowProgress();
+            ShowLoading();
             lvImages.IsEnabled = false;
             ImageInfo OriginalItem = null;
             Int64 originalDate = Int64.MaxValue;
@@ -466,13 +466,13 @@ namespace VisualImageFinder
                     {
                         if (c.Error != null)
                         {
-                            HideProgress();
+                            HideLoading();
                             SetFormActive();
                             CustomMessageBox.Show(c.Error.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
                             lvImages.IsEnabled = true;
                             return;
                         }
-                        HideProgress();
+                        HideLoading();
                         lvImages.Items.Refresh();
                         lvImages.IsEnabled = true;
                     };
@@ -481,7 +481,7 @@ namespace VisualImageFinder
             }
             catch (Exception ex)
             {
-                HideProgress();
+                HideLoading();
                 SetFormActive();
                 CustomMessageBox.Show(ex.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
             }
@@ -489,7 +489,7 @@ namespace VisualImageFinder
 
         private void SelectAllExceptHighestResolution()
         {
-            ShowProgress();
+            ShowLoading();
             lvImages.IsEnabled = false;
             ImageInfo OriginalItem = null;
             Int64 originalResolution = Int64.MinValue;
@@ -544,13 +544,13 @@ namespace VisualImageFinder
                     {
                         if (c.Error != null)
                         {
-                            HideProgress();
+                            HideLoading();
                             SetFormActive();
                             CustomMessageBox.Show(c.Error.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
                             lvImages.IsEnabled = true;
                             return;
                         }
-                        HideProgress();
+                        HideLoading();
                         lvImages.Items.Refresh();
                         lvImages.IsEnabled = true;
 
@@ -560,7 +560,7 @@ namespace VisualImageFinder
             }
             catch (Exception ex)
             {
-                HideProgress();
+                HideLoading();
                 SetFormActive();
                 CustomMessageBox.Show(ex.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
             }
@@ -568,7 +568,7 @@ namespace VisualImageFinder
 
         private void SelectAllExceptLowestResolution()
         {
-            ShowProgress();
+            ShowLoading();
             lvImages.IsEnabled = false;
             ImageInfo OriginalItem = null;
             Int64 originalResolution = Int64.MaxValue;
@@ -623,13 +623,13 @@ namespace VisualImageFinder
                     {
                         if (c.Error != null)
                         {
-                            HideProgress();
+                            HideLoading();
                             SetFormActive();
                             CustomMessageBox.Show(c.Error.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
                             lvImages.IsEnabled = true;
                             return;
                         }
-                        HideProgress();
+                        HideLoading();
                         lvImages.Items.Refresh();
                         lvImages.IsEnabled = true;
                     };
@@ -638,7 +638,7 @@ namespace VisualImageFinder
             }
             catch (Exception ex)
             {
-                HideProgress();
+                HideLoading();
                 SetFormActive();
                 CustomMessageBox.Show(ex.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
             }
@@ -647,7 +647,7 @@ namespace VisualImageFinder
 
         private void RecentCreated1()
         {
-            ShowProgress();
+            ShowLoading();
             lvImages.IsEnabled = false;
 
             ImageInfo OriginalItem = null;
@@ -703,12 +703,12 @@ namespace VisualImageFinder
                     {
                         if (c.Error != null)
                         {
-                            HideProgress();
+                            HideLoading();
                             CustomMessageBox.Show(c.Error.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
                             lvImages.IsEnabled = true;
                             return;
                         }
-                        HideProgress();
+                        HideLoading();
                         lvImages.Items.Refresh();
                         lvImages.IsEnabled = true;
                     };
@@ -717,7 +717,7 @@ namespace VisualImageFinder
             }
             catch (Exception ex)
             {
-                HideProgress();
+                HideLoading();
                 CustomMessageBox.Show(ex.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
