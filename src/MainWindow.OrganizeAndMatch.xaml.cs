@@ -323,14 +323,10 @@ namespace VisualImageFinder
                     {
                         if (fileOperation == FileOperation.copy)
                         {
-                            GetCollisionFreeFileName(dst, src);
-
                             File.Copy(src, dst);
                         }
                         else if (fileOperation == FileOperation.move)
                         {
-                            GetCollisionFreeFileName(dst, src);
-
                             File.Move(src, dst);
                         }
                     }
